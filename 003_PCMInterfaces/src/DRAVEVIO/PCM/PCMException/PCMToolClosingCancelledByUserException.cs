@@ -1,0 +1,11 @@
+using System;
+
+namespace DRAVEVIO.PCM.PCMException
+{
+    public class PCMToolClosingCancelledByUserException : ApplicationException
+	{
+		public PCMToolClosingCancelledByUserException()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public enum FileJobStatus
+    { 
+        InProgress,
+        Completed,
+        Failed
+    }
+}

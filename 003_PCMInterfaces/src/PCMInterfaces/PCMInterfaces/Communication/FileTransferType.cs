@@ -1,0 +1,11 @@
+using System;
+
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    [Serializable]
+    public enum FileTransferType
+    {
+        SPAFileTransfer,
+        NativeFileTransfer
+    }
+}

@@ -1,0 +1,9 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public enum FileType
+    { 
+        BinaryFile,
+        ASCIIFile,
+        NotDefined
+    }
+}

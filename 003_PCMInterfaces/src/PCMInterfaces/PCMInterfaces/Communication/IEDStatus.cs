@@ -1,0 +1,11 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public enum IEDStatus
+    { 
+        Offline,
+        Online,
+        RequiresRestart,
+        Starting,
+        Unknown = -1
+    }
+}

@@ -1,0 +1,4 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public delegate void IEDStatusChangedEventHandler(IEDStatus status);
+}

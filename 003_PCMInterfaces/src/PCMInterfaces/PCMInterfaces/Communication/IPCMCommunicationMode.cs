@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public interface IPCMCommunicationMode 
+    {
+        PCMProtocolDefinition[] SupportedProtocols { get;}
+    }
+}

@@ -1,0 +1,9 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public interface IPCMIEDStatus
+    {
+        IEDStatus GetStatus();
+        string StatusText { get; }
+        event IEDStatusChangedEventHandler IEDStatusChanged;
+    }
+}

@@ -1,0 +1,8 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Communication
+{
+    public enum ParameterJobControl
+    {
+        ErrorStop,
+        ErrorIgnore
+    }
+}

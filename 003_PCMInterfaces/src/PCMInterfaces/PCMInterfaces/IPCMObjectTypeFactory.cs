@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public interface IPCMObjectTypeFactory
+    {
+        IPCMObjectType[] GetObjectTypes();
+    }
+}

@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public interface IPCMObjectType_v2 : IPCMObjectType
+    {
+        object GetProperties(IPCMNavigatorStructureObject nso);
+    }
+}

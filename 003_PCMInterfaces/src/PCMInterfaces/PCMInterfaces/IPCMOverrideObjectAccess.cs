@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public interface IPCMOverrideObjectAccess
+    {
+        bool IgnoreStructureHooks { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public interface IPCMRemoting
+    {
+        int TcpPort { get; }
+    }
+}

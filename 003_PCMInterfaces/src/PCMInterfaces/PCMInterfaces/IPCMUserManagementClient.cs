@@ -1,0 +1,10 @@
+using System.Collections;
+
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public interface IPCMUserManagementClient
+    {
+        ArrayList GetFunctions();
+        string GetLocalizedString(string stringId);
+    }
+}

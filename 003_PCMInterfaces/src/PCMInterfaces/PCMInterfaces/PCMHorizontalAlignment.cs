@@ -1,0 +1,9 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public enum PCMHorizontalAlignment
+    {
+        Center,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,4 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public delegate void PCMImportVerbEventHandler(object sender, PCMImportVerbEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public enum PCMNavigatorUserPermission
+    {
+        DataModificationDenied,
+        DataModificationAllowed
+    }
+}

@@ -1,0 +1,10 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public enum PCMToolType
+    {
+        ObjectTool,
+        SystemTool,
+        GenericObjectTool,
+        ServiceTool
+    }
+}

@@ -1,0 +1,11 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public enum PCMToolView
+    {
+      ModalWindow,
+      ModelessWindow,
+      TabbedPage,
+      None,
+      NonLaunchableModelessWindow
+    }
+}

@@ -1,0 +1,10 @@
+namespace DRAVEVIO.PCM.PCMInterfaces
+{
+    public enum SystemSetting
+    {
+        SymbolStandard,
+        FunctionNamingStyle,
+        ProjectDefaultCulture,
+        SystemLanguage
+    }
+}

@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Tools.FunctionService
+{
+    public interface IPCMFunctionService
+    {
+        IPCMTransactionManager GetTransactionManager();
+    }
+}

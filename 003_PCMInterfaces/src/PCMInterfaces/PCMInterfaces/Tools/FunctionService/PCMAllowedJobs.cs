@@ -1,0 +1,8 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Tools.FunctionService
+{
+    public enum PCMAllowedJobs
+    {
+        DeleteJobs,
+        AllExceptDelete
+    }
+}

@@ -1,0 +1,4 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Tools.FunctionService
+{
+    public delegate void ProgressInfoEventHandler(ProgressInfoEventArgs e);
+}

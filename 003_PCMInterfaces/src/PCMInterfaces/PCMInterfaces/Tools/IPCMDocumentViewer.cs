@@ -1,0 +1,7 @@
+namespace DRAVEVIO.PCM.PCMInterfaces.Tools
+{
+    public interface IPCMDocumentViewer
+    {
+        PCMDocumentVerbCollection GetDocumentVerbs(IPCMNavigatorStructureObject nso);
+    }
+}

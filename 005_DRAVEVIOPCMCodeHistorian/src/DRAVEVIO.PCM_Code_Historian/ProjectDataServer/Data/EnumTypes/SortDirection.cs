@@ -1,0 +1,8 @@
+namespace DRAVEVIO.PCM.Data
+{
+    internal enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}

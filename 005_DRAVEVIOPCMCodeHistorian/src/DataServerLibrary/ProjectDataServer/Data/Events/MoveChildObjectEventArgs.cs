@@ -1,0 +1,4 @@
+namespace DRAVEVIO.PCM.Data.Events
+{
+	public delegate void MoveChildObjectEventHandler( object sender, MoveChildObjectEventArgs e );
+}

@@ -1,0 +1,5 @@
+namespace DRAVEVIO.PCM.Data.Events
+{
+    internal delegate void PropertyTablePropertiesCollectionUpdatedEventHandler(
+                                               PropertyTablePropertiesCollectionUpdatedEventArgs e);
+}
