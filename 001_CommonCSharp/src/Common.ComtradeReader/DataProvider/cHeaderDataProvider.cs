@@ -259,6 +259,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
           string newName = GetHeaderChannelMapName(channelItem.Name, xnList);
           if(newName == null)
           {
+            channelItemsOut.Add(channelItem);
             continue;
           }
           else

@@ -473,15 +473,15 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
                         sixteenshortNumber = br.ReadInt16();			/// read 16 short integers first
                         bitData.SetValue(sixteenshortNumber, 0);    /// Pass the 16-int to 
                         bitArray = new BitArray(bitData);			/// Bit-method for easier reading
-                        for (bc = 0; bc <= 15; bc++)
+                        for (bc = 0; bc <= 15 && ic * 16 + bc < numberOfBChannels; bc++)
                         {
                             if (bitArray[bc] == true)
-                                if (bc == 15 && ic == loops - 1)
+                                if (ic * 16 + bc == numberOfBChannels - 1)
                                     line += "1";
                                 else
                                     line += "1,";
                             else
-                                if (bc == 15 && ic == loops - 1)
+                                if (ic * 16 + bc == numberOfBChannels - 1)
                                 line += "0";
                             else
                                 line += "0,";
