@@ -10,7 +10,7 @@ namespace DRAVEVIO.PCM.Utility.Exceptions
 	/// </summary>
 	public class PCMToolException: System.ApplicationException
 	{
-		public PCMToolException(Exception  nativeException) 
+		public PCMToolException(Exception  nativeException) : base(nativeException.Message, nativeException)
 		{
             try
             {
@@ -37,7 +37,7 @@ namespace DRAVEVIO.PCM.Utility.Exceptions
 		}
 
 
-		public PCMToolException(string message, Category category) 
+		public PCMToolException(string message, Category category) : base(message)
 		{
             try
             {

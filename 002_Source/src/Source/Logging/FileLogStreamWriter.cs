@@ -6,7 +6,7 @@ using System.Xml.XPath;
 
 
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 
 namespace DRAVEVIO.PCM.Utility.Logging

@@ -7,6 +7,8 @@ namespace DRAVEVIO.PCM.PCMInterfaces
         YellowExclamation,
         InfoBalloon,
         None,
-        Debug
+        Debug,
+        // The names part 002 uses (per log category: Fatal, Error, Warning, Message)
+        Stop = RedStop, Warning = RedCross, Check = YellowExclamation, Information = InfoBalloon
     }
 }

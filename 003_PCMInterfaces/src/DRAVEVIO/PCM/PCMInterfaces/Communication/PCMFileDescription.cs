@@ -119,8 +119,7 @@ namespace DRAVEVIO.PCM.PCMInterfaces.Communication
                 countMax = bytes.Length;
 			for (i = 0; i < countMax; i++)
 			{
-				data[dataCount] = bytes[i];
-				dataCount++;
+				Append(bytes[i]);
 			}
 		}
 
@@ -153,7 +152,7 @@ namespace DRAVEVIO.PCM.PCMInterfaces.Communication
 					{
 						using (BinaryWriter writer = new BinaryWriter(System.IO.File.Open(path, FileMode.Create)))
 						{
-							writer.Write(data);
+							writer.Write(data, 0, dataCount);
 							writer.Close();
 						}
 					}
@@ -168,7 +167,7 @@ namespace DRAVEVIO.PCM.PCMInterfaces.Communication
 						using (writer = new StreamWriter(System.IO.File.Open(path, FileMode.Create)))
 						{
 							for (int i = 0; i < strings.Count; i++)
-								writer.Write((string)(strings[i]));
+								writer.WriteLine((string)(strings[i]));
 							writer.Close();
 						}
 					}
