@@ -298,7 +298,7 @@ namespace DRAVEVIO.PCM.Data
                                 h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, resourceManager.GetString("IMPORTEXPORT_ImportDatabase"), null, " "));
                             }
 
-                            string[] files = Directory.GetFiles(sourceLocation);
+                            string[] files = Directory.GetFiles(sourceDir);
                             String targetLocationFiles = dataBaseBroker.GetSQLServerDataLocation(targetServer);
 
                             for (int i = 0; i < files.Length; i++)

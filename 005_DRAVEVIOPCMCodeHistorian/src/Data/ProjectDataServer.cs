@@ -674,7 +674,7 @@ namespace DRAVEVIO.PCM.Data
 
 					foreach (string listedProjectName in projectList)
 					{
-						if (projectName.Equals(listedProjectName))
+						if (projectName.Equals(addPrefixToProjectName(listedProjectName)))
 						{
 							projectExists = true;
 							break; ;
@@ -688,7 +688,7 @@ namespace DRAVEVIO.PCM.Data
 						string ldfFullName = Path.Combine(currentPath, projectName) + "_log.ldf";
 
 						dataBaseBroker.AttachDatabase(server, projectName, mdfFullName, ldfFullName);
-						checkedProjects.Add(projectName);
+						checkedProjects.Add(removePrefixFromProjectName(projectName));
 					}
 				}
 			}

@@ -17,6 +17,7 @@ using DRAVEVIO.PCM.Data.Remoting.Events;
 using DRAVEVIO.PCM.Data.Utility;
 using DRAVEVIO.PCM.Data.Helpers.DatabaseUpgrading;
 using System.Runtime.InteropServices;
+using SqlCommandBuilder = DRAVEVIO.PCM.Data.Helpers.SqlCommandBuilder;
 
 namespace DRAVEVIO.PCM.Data
 {

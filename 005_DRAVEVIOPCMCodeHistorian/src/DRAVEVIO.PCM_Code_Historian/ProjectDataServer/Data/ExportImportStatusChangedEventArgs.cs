@@ -41,6 +41,16 @@ namespace DRAVEVIO.PCM.Data
 
         }
 
+        public ExportImportStatusChangedEventArgs(string generalStatusHeading)
+            : this(generalStatusHeading, null, null, null, null)
+        {
+        }
+
+        public ExportImportStatusChangedEventArgs(string generalStatusHeading, string additionalGeneralStatusInfo, string detailsStatusHeading)
+            : this(generalStatusHeading, additionalGeneralStatusInfo, detailsStatusHeading, null, null)
+        {
+        }
+
         #endregion
 
         #region properties

@@ -536,7 +536,7 @@ namespace DRAVEVIO.PCM.Data
                 {
                     try
                     {
-                        SqlCommand[] cmds = SqlCommandBuilder.CHANGESERVERCONFIGURATION("xp_cmdshell", 1);
+                        SqlCommand[] cmds = SqlCommandBuilder.CHANGESERVERCONFIGURATION("xp_cmdshell", 1).ToArray();
                         foreach (SqlCommand cmd in cmds)
                         {
                             cmd.Connection = this.DBConnection;
@@ -787,7 +787,7 @@ namespace DRAVEVIO.PCM.Data
                     DataSet dSet = new DataSet("ChildData");
                     SqlDataAdapter adapter = new SqlDataAdapter();
 
-                    cmd.CommandText = SqlCommandBuilder.GETSTRUCTURE(structureType.ToString(), partitionFrom, lineage, true).CommandText;
+                    cmd = SqlCommandBuilder.GETSTRUCTURE(structureType.ToString(), partitionFrom, lineage, true); cmd.Connection = conn;
                     adapter.SelectCommand = cmd;
                     // Update one object at a time in structure
                     adapter.Fill(dSet);
@@ -810,7 +810,7 @@ namespace DRAVEVIO.PCM.Data
                         this.projectDataServer.childObjectMoved(i, nbrOfObjects, string.Empty);
                     }
                     cmd.Connection = null;
-                    cmd = SqlCommandBuilder.UPDATEPARENT(objectToBeMoved.GuidValue, targetParentObject.GuidValue, objectToBeMoved.GetParent(structureType).GuidValue, structureType, targetLineage, partitionTo, ((DataStructureObject)targetParentObject.GetParent(structureType)).Owner, partitionFrom);
+                    cmd = SqlCommandBuilder.UPDATEPARENT(objectToBeMoved.GuidValue, targetParentObject.GuidValue, objectToBeMoved.GetParent(structureType).GuidValue, structureType, targetLineage, partitionTo, ((DataStructureObject)objectToBeMoved.GetParent(structureType)).Owner, partitionFrom);
                     cmd.Connection = conn;
                     cmd.ExecuteNonQuery();
                 }
@@ -822,14 +822,14 @@ namespace DRAVEVIO.PCM.Data
                     string lineage = (string)cmd.ExecuteScalar();
                     DataTable tableBorder = new DataTable("BorderObjects");
                     SqlDataAdapter adapter = new SqlDataAdapter();
-                    cmd.CommandText = SqlCommandBuilder.GETBORDEROBJECTS(structureType.ToString(), partitionFrom, lineage, true).CommandText;
+                    cmd = SqlCommandBuilder.GETBORDEROBJECTS(structureType.ToString(), partitionFrom, lineage, true); cmd.Connection = conn;
                     adapter.SelectCommand = cmd;
                     adapter.Fill(tableBorder);
                     string targetLineage = this.GetLineage(targetParentObject.GuidValue, structureType.ToString(), partitionTo);
                     cmd = SqlCommandBuilder.UPDATELINEAGE(structureType.ToString(), partitionTo, objectToBeMoved.GuidValue, targetLineage);
                     cmd.Connection = conn;
                     cmd.ExecuteNonQuery();
-                    cmd = SqlCommandBuilder.UPDATEPARENT(objectToBeMoved.GuidValue, targetParentObject.GuidValue, objectToBeMoved.GetParent(structureType).GuidValue, structureType, targetLineage, partitionTo, ((DataStructureObject)targetParentObject.GetParent(structureType)).Owner, partitionFrom);
+                    cmd = SqlCommandBuilder.UPDATEPARENT(objectToBeMoved.GuidValue, targetParentObject.GuidValue, objectToBeMoved.GetParent(structureType).GuidValue, structureType, targetLineage, partitionTo, ((DataStructureObject)objectToBeMoved.GetParent(structureType)).Owner, partitionFrom);
                     cmd.Connection = conn;
                     cmd.ExecuteNonQuery();
                 }
@@ -844,7 +844,7 @@ namespace DRAVEVIO.PCM.Data
                     DataSet dSet = new DataSet("ChildData");
                     SqlDataAdapter adapter = new SqlDataAdapter();
 
-                    cmd.CommandText = SqlCommandBuilder.GETSTRUCTURE(structureType.ToString(), partitionFrom, lineage, true).CommandText;
+                    cmd = SqlCommandBuilder.GETSTRUCTURE(structureType.ToString(), partitionFrom, lineage, true); cmd.Connection = conn;
                     adapter.SelectCommand = cmd;
                     adapter.Fill(dSet);
                     int nbrOfObjects = dSet.Tables[0].Rows.Count;
@@ -2091,8 +2091,8 @@ namespace DRAVEVIO.PCM.Data
                                             }
                                             if (projectDataServer.GetRoot().GuidValue == parentGuid)
                                             {
-                                                dso.SetParent(projectDataServer.GetRoot(), dataStructureType2);
-                                                projectDataServer.GetRoot().InsertChildNode(dso, dataStructureType2);
+                                                dso.SetParent((DataStructureObject)projectDataServer.GetRoot(), dataStructureType2);
+                                                ((DataStructureObject)projectDataServer.GetRoot()).InsertChildNode(dso, dataStructureType2);
                                             }
                                             else
                                             {
@@ -2142,8 +2142,8 @@ namespace DRAVEVIO.PCM.Data
                                 }
                                 if (projectDataServer.GetRoot().GuidValue == parentGuid)
                                 {
-                                    dso.SetParent(projectDataServer.GetRoot(), dataStructureType);
-                                    projectDataServer.GetRoot().InsertChildNode(dso, dataStructureType);
+                                    dso.SetParent((DataStructureObject)projectDataServer.GetRoot(), dataStructureType);
+                                    ((DataStructureObject)projectDataServer.GetRoot()).InsertChildNode(dso, dataStructureType);
                                 }
                                 else
                                 {

@@ -81,7 +81,7 @@ namespace DRAVEVIO.PCM.Data
         private bool copyMode;
         private bool localUpdate = true;
         private bool silentMode;
-        private DataStructureObject[] parents = new DataStructureObject[5];
+        private DataStructureObject[] parents = new DataStructureObject[6];
         private string guidValue;
         private string caption;
         /// <summary>

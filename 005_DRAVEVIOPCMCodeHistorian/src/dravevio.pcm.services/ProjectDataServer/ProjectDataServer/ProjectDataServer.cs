@@ -658,7 +658,7 @@ namespace DRAVEVIO.PCM.Data
                     ((DataStructureObject)targetParentObject).AddChildNode((DataStructureObject)toBeMoved, dataStructureType);
 
                     // Update createOrder.
-                    string indexerKeySpec = targetParentObject.GetPropertyValue("indexerKeySpec", "General");
+                    object indexerKeySpec = targetParentObject.GetPropertyValue("indexerKeySpec", "General");
                     toBeMoved.SetPropertyValue("createOrder", "General", indexerKeySpec);
 
                     #endregion

@@ -4,6 +4,8 @@ namespace DRAVEVIO.PCM.Data.EnumTypes
 {
     public enum DataStructureObjectType
     {
+        NOTDEFINED = 0,
+
         PROJECT = 100,		//(functional, product, communication) P
 
 
@@ -89,6 +91,10 @@ namespace DRAVEVIO.PCM.Data.EnumTypes
         IEDCONFIGURATION = GENERIC + 30,   // (product) PCM600 IED configuration
         HWCONFIGURATION = GENERIC + 35,
         HARDWAREMODULE = GENERIC + 40,    // (product) PCM600 hardware module
-        IEDGROUP = GENERIC + 45           // (product) PCM600 ied group
+        IEDGROUP = GENERIC + 45,           // (product) PCM600 ied group
+
+        GenericFunction = GENERIC,
+        IEC61850HardwareModule = HARDWAREMODULE,
+        IEC61850MainApplication = MAINAPPLICATION
     }
 }

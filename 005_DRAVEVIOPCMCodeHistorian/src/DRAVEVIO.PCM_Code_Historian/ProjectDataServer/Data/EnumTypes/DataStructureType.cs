@@ -7,6 +7,11 @@ namespace DRAVEVIO.PCM.Data.EnumTypes
     /// </summary>
     public enum DataStructureType
     {
+        NotSet = 0,
+        UNDEFINED = -1,
+        DEFAULT = -2,
+        NA = DEFAULT,
+
         /// <summary>
         /// Functional data structure
         /// </summary>
@@ -31,6 +36,8 @@ namespace DRAVEVIO.PCM.Data.EnumTypes
         /// Library data structure
         /// </summary>
         LIBRARY,
+
+        IEC61850,
 
         /// <summary>
         /// Any of the above hierarchies. Used for copy / delete methods where all 

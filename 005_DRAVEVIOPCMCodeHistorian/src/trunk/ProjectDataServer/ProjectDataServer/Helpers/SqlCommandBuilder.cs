@@ -549,12 +549,12 @@ namespace DRAVEVIO.PCM.Data.Helpers
         internal static SqlCommand GETPROJECTROOT()
         {
 
-            return new SqlCommand("SELECT GUID, CreateDate, genericAttr, InStructures FROM [" + constructTableName(TABLENAME_OBJECTS, string.Empty) + "] WHERE ObjectType = " + (int)EnumTypes.DataStructureObjectType.Project);
+            return new SqlCommand("SELECT GUID, CreateDate, genericAttr, InStructures FROM [" + constructTableName(TABLENAME_OBJECTS, string.Empty) + "] WHERE ObjectType = " + (int)EnumTypes.DataStructureObjectType.PROJECT);
         }
 
         internal static SqlCommand GETOBJECTS(string tableName)
         {
-            return new SqlCommand("SELECT GUID, ObjectType, CreateDate, genericAttr, Caption, InStructures, Server FROM [" + tableName + "] WHERE NOT ObjectType = " + (int)EnumTypes.DataStructureObjectType.Project);
+            return new SqlCommand("SELECT GUID, ObjectType, CreateDate, genericAttr, Caption, InStructures, Server FROM [" + tableName + "] WHERE NOT ObjectType = " + (int)EnumTypes.DataStructureObjectType.PROJECT);
         }
 
         internal static SqlCommand GETOBJECT(string guid, string owner)
