@@ -1556,7 +1556,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     object[] args = (object[])arrayList[count];
                     XmlDocument docLocal1 = new XmlDocument();
                     docLocal1 = CreatXmlDocument();
-                    GeneralList = XmlHelper.GetDocumentNodes(ref this.UserXmlDoc, "/Substation/GeneralStatusControl[@InstanceNumber='" + (int)args[0] + "']");
+                    GeneralList = XmlHelper.GetDocumentNodes(ref this.UserXmlDoc, "/Substation/GeneralStatusControl[@devicereference='" + deviceReference + "'][@InstanceNumber='" + (int)args[0] + "']");
                     if (GeneralList.Count > 0)
                     {
                         string generalStatusDoiNameString = string.Empty;
@@ -1587,7 +1587,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                             }
                         }
                     }
-                    GeneralList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@InstanceNumber='" + (int)args[0] + "']");
+                    GeneralList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@devicereference='" + deviceReference + "'][@InstanceNumber='" + (int)args[0] + "']");
                     TempXmlDoc = LoadDocument(FolderPathString + "/ApplicationFolders/61850 XML File Pool/General Status and Control.xml");
                     XmlNodeList XmlNodelist = XmlHelper.GetDocumentNodes(ref TempXmlDoc, "/SCL/LN"); // only one LN node is available
                     XmlHelper.AppendNode(ref docLocal1, ref XmlNodelist, "/SCL", 0);

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections;
 using DRAVEVIO.SCLTool.Core.Helper;
 using DRAVEVIO.SCLTool.Core.Interfaces;
-using DRAVEVIO.SCLTool.Utilities.XMLURIFunctions;
 using System.Windows.Forms;
 
 namespace DRAVEVIO.SCLTool.CIDGenerate
@@ -441,7 +440,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                     object[] arrayDetails = (object[])tempList[i];
                     myXmlDoc = new XmlDocument();
                     myXmlDoc = CreatXmlDocument();                    
-                    xmlNodeList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@InstanceNumber='" + (int)arrayDetails[0] + "']");
+                    xmlNodeList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@devicereference='" + deviceReference + "'][@InstanceNumber='" + (int)arrayDetails[0] + "']");
                     #region Secondary SPA
                     if (xmlNodeList.Count > 0)
                     {
@@ -476,7 +475,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                         }
                     }
                     #endregion Secondary SPA
-                    xmlNodeList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@InstanceNumber='" + (int)arrayDetails[0] + "']");
+                    xmlNodeList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@devicereference='" + deviceReference + "'][@InstanceNumber='" + (int)arrayDetails[0] + "']");
                     TempXmlDoc = LoadDocument(FolderPathString + "/ApplicationFolders/61850 XML File Pool/General Status and Control.xml");
                     XmlNodeList lnXmlNodelist = XmlHelper.GetDocumentNodes(ref TempXmlDoc, "/SCL/LN");
                     XmlHelper.AppendNode(ref myXmlDoc, ref lnXmlNodelist, "/SCL", 0);

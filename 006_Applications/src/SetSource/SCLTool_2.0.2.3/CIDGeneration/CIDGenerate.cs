@@ -6,10 +6,8 @@ using System.Xml;
 using DRAVEVIO.SCLTool.Core;
 using System.Windows.Forms;
 using System.Text;
-using DRAVEVIO.SCLTool.CommonUtilities;
 using DRAVEVIO.SCLTool.Core.Helper;
 using DRAVEVIO.SCLTool.Core.Interfaces;
-using DRAVEVIO.SCLTool.Core.Utilities;
 
 namespace DRAVEVIO.SCLTool.CIDGenerate
 {
@@ -108,7 +106,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
 
                 #endregion
                 #region StatNrml
-                string strFileName = null;
+                string strFileName = null, dataSetNames = null;
                 int statNrmlOneCounter = 0;
                 int statNrmlTwoCounter = 0;
                 XmlDocument xmlDoc = new XmlDocument();
@@ -137,7 +135,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                         XmlHelper.AppendNode(ref SCLXMLDOC, ref xnlFilter,
                                              "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatNrmlA']");
                         XmlHelper.AppendNode(ref xmlDoc, ref xnlFilter, "/SCL/DataSet[@name='TempDataset']");
-                        strFileName += "StatNrmlA" + ",";
+                        dataSetNames += "StatNrmlA" + ",";
 
                         for (int l = 0; l < xnlFilter.Count; l++)
                         {
@@ -209,7 +207,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                     XmlHelper.AppendNode(ref SCLXMLDOC, ref xnToUpdate,
                                          "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatNrmlB']");
                     XmlHelper.AppendNode(ref xndoc, ref xnToUpdate, "/SCL/DataSet[@name='TempDataset']");
-                    strFileName += "StatNrmlB" + ",";
+                    dataSetNames += "StatNrmlB" + ",";
                     for (int i = 0; i < xnToUpdate.Count; i++)
                     {
                         strFileName = xnToUpdate[i].Attributes["dotype"].InnerText;
@@ -305,7 +303,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                                          "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='MeasFlt']");
 
 
-                    strFileName += "MeasFlt" + ",";
+                    dataSetNames += "MeasFlt" + ",";
 
                     if (xnlLD1.Count > 0)
                     {
@@ -360,7 +358,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                     XmlHelper.AppendNode(ref SCLXMLDOC, ref xnlLD1,
                                          "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatIedA']");
 
-                    strFileName += "StatIedA" + ",";
+                    dataSetNames += "StatIedA" + ",";
 
                     for (int k = 0; k < xnlLD1.Count; k++)
                     {
@@ -467,7 +465,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
 
 
                     statUrgFlag = true;
-                    strFileName += "StatUrg" + ",";
+                    dataSetNames += "StatUrg" + ",";
 
                 }//if StatUrg
                 #endregion
@@ -546,7 +544,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                             }
                         }
                     }
-                    strFileName += "StatIedB" + ",";
+                    dataSetNames += "StatIedB" + ",";
                     if (statIedSizeAddition > 250)
                     {
                         MessageBox.Show(msg5, titleInfo, MessageBoxButtons.OK,
@@ -645,7 +643,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                     XmlHelper.AppendNode(ref xandoc1, ref xnlFilter, "/SCL/DataSet[@name='DatasetResidual']");
                     if (!statUrgFlag)
                     {
-                        strFileName += "StatUrg" + ",";
+                        dataSetNames += "StatUrg" + ",";
                     }
 
                     xpathStatIedAOne = "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatUrg']/FCDA";
@@ -1072,9 +1070,9 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                                                    "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatUrg']");
                 }
 
-                if (strFileName != null)
+                if (dataSetNames != null)
                 {
-                    string[] reportControlArray = strFileName.Split(',');
+                    string[] reportControlArray = dataSetNames.Split(',');
                     {
 
                         strFileName = null;

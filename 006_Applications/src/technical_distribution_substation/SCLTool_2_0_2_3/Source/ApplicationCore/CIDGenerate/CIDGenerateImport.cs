@@ -4,8 +4,6 @@ using System.Xml;
 using System.IO;
 using System.Windows.Forms;
 using DRAVEVIO.SCLTool.Core.Interfaces;
-using DRAVEVIO.SCLTool.Utilities.Hepler;
-using DRAVEVIO.SCLTool.Utilities.Forms;
 
 namespace DRAVEVIO.SCLTool.CIDGenerate
 {
