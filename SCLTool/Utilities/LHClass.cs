@@ -8,5 +8,14 @@ namespace DRAVEVIO.SCLTool.Utilities
     public class LHClass
     {
         public static CultureInfo cul = new CultureInfo("en-US");
+
+        /// <summary>
+        /// Sets the texts of a window in the language given
+        /// </summary>
+        public delegate void ChangeCulture(CultureInfo cultureInfo);
+
+        public static ChangeCulture delDOWizard;
+        public static ChangeCulture delDongleCIDImport;
+        public static ChangeCulture delLNWizard;
     }
 }

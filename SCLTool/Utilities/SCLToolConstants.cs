@@ -9,6 +9,16 @@ namespace DRAVEVIO.SCLTool.Utilities
     {
         public static string ExceptionCaptionATString = "REF542plus SCL Tool: ";
 
+        /// <summary>
+        /// Header/@id of the CID file imported last
+        /// </summary>
+        public static string ImportedCIDID = string.Empty;
+
+        /// <summary>
+        /// Device reference (LDevice LD1/@desc) of the CID file imported last
+        /// </summary>
+        public static string DeviceReferenceInCID = string.Empty;
+
         public string GetStringToolCaptionFromResourceFile(string id)
         {
             ResourceManager rm = new ResourceManager("DRAVEVIO.SCLTool.Utilities.UtilitiesResources-" + LHClass.cul.Name, typeof(SCLToolConstants).Assembly);

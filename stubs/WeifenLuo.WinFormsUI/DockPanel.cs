@@ -1,7 +1,9 @@
 // Stand-in for WeifenLuo DockPanel 1.x (WeifenLuo.WinFormsUI): only the members the SCL Tool's windows use.
-// A Content is a form shown inside the main window; setting its DockManager adds it to DockManager.Contents;
-// a ContentWindow is a tab control inside the DockManager that shows its contents as tabs, the newest
-// window filling the room on the right of the older ones. Docking, floating and auto-hide are not there.
+// A Content is a form shown inside the main window: its DockManager names where it is to be shown, and it is
+// one of DockManager.Contents while it is shown in a ContentWindow (new ContentWindow(content, state), or
+// setting its ContentWindow) until it is closed; a ContentWindow is a tab control inside the DockManager that
+// shows its contents as tabs, the newest window filling the room on the right of the older ones. Docking,
+// floating and auto-hide are not there.
 using System;
 using System.Collections;
 using System.Windows.Forms;
@@ -28,16 +30,7 @@ namespace WeifenLuo.WinFormsUI
         public DockManager DockManager
         {
             get { return m_dockManager; }
-            set
-            {
-                if (m_dockManager == value)
-                    return;
-                if (m_dockManager != null)
-                    m_dockManager.Contents.Remove(this);
-                m_dockManager = value;
-                if (m_dockManager != null)
-                    m_dockManager.Contents.Add(this);
-            }
+            set { m_dockManager = value; }
         }
 
         public ContentWindow ContentWindow
@@ -48,11 +41,27 @@ namespace WeifenLuo.WinFormsUI
                 if (m_contentWindow == value)
                     return;
                 if (m_contentWindow != null)
+                {
+                    m_contentWindow.WindowDockManager.Contents.Remove(this);
                     m_contentWindow.RemoveContent(this);
+                }
                 m_contentWindow = value;
                 if (m_contentWindow != null)
+                {
+                    m_contentWindow.WindowDockManager.Contents.Add(this);
                     m_contentWindow.AddContent(this);
+                }
             }
+        }
+
+        /// <summary>
+        /// Brings the content to the front of its window
+        /// </summary>
+        public new void Activate()
+        {
+            if (m_contentWindow != null)
+                m_contentWindow.SelectContent(this);
+            base.Activate();
         }
 
         protected override void Dispose(bool disposing)
@@ -159,6 +168,11 @@ namespace WeifenLuo.WinFormsUI
             content.ContentWindow = this;
         }
 
+        internal DockManager WindowDockManager
+        {
+            get { return m_dockManager; }
+        }
+
         public Content ActiveContent
         {
             get { return SelectedTab == null ? null : (Content)SelectedTab.Tag; }
@@ -171,7 +185,28 @@ namespace WeifenLuo.WinFormsUI
             page.Controls.Add(content);
             TabPages.Add(page);
             content.Show();
+            // Mono's controls get a handle only once they are visible, and its DataGrid refuses to follow a
+            // binding without one: a window's hidden controls get theirs when the window is shown
+            foreach (Control control in content.Controls)
+            {
+                if (!control.IsHandleCreated)
+                {
+                    IntPtr handle = control.Handle;
+                }
+            }
             SelectedTab = page;
+        }
+
+        internal void SelectContent(Content content)
+        {
+            foreach (TabPage page in TabPages)
+            {
+                if (page.Tag == content)
+                {
+                    SelectedTab = page;
+                    break;
+                }
+            }
         }
 
         internal void RemoveContent(Content content)

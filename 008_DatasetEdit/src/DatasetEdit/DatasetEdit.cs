@@ -267,7 +267,7 @@ namespace DatasetEdit
                 retDoc.DocumentElement.SetAttribute("name", _myDSTreeNode.Caption);
 				foreach(XmlElement fcdaelement in xlistNode)
 				{
-					if(xlistNode.Count!=1 && fcdaelement.Attributes.Count!=0)
+					if(fcdaelement.Attributes.Count!=0)
 					{
 						retDoc.DocumentElement.AppendChild(retDoc.ImportNode(fcdaelement, true) );
 					}

@@ -11,7 +11,6 @@ using DRAVEVIO.SCLTool.TreeNodes;
 using WeifenLuo.WinFormsUI;
 using DRAVEVIO.SCLTool.Utilities;
 using System.Diagnostics;
-using DRAVEVIO.SCLTool.Utilities.Forms;
 
 namespace DOIEdit
 {
@@ -315,6 +314,10 @@ namespace DOIEdit
 								{
 	                                dai.GetElementsByTagName("Val").Item(0).InnerText = dr["Val"].ToString();
 								}
+								else
+								{
+									dai.AppendChild(SCLdoc.CreateElement("Val", dai.NamespaceURI)).InnerText = dr["Val"].ToString();
+								}
 							}
 						}
 					}
@@ -348,7 +351,7 @@ namespace DOIEdit
 				_myDOITreeNode.DOISCL = SCLdoc.OuterXml;
 
 				Trace.WriteLine(SCLdoc.OuterXml);
-				datatable.AcceptChanges();
+				foreach (DataRow acceptedRow in datatable.Select("", "", DataViewRowState.ModifiedCurrent)) acceptedRow.AcceptChanges();	// Mono: a whole-table AcceptChanges resets the grid during its row change
 			}
 			catch (Exception ex)
 			{

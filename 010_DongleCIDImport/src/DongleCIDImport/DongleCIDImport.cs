@@ -746,7 +746,7 @@ namespace DongleCIDImport
                 if (_sNotImportedDOs != "")
                 {
                     string msgImport = GetStringFromResourceFile("DongleCIDImport_DongleCIDImport_MS_IM_6");//"Following DO(s) are not imported. \nReason:Individual DOs not supported"
-                    textBox1.Text = msgImport;
+                    textBox1.Text = msgImport + _sNotImportedDOs;
                 }
             }
         }
@@ -1380,7 +1380,7 @@ namespace DongleCIDImport
                     {
                         if (contentWindow.ActiveContent.Text.ToUpper().Contains("DATASET") == true)
                         {
-                            base.DoDragDrop(e.Item, DragDropEffects.Link);
+                            ((Control)sender).DoDragDrop(e.Item, DragDropEffects.Link);
                             break;
                         }
                     }
@@ -1732,7 +1732,7 @@ namespace DongleCIDImport
             string strReportControl = string.Empty;
             XmlDocument xRoot = new XmlDocument();
             CurrentAssembly ca = new CurrentAssembly();
-            string sFile = ca.GetCurrentAssemblyPath() + "ApplicationFolders\\61850 XML File Pool\\Report Control Block.xml";
+            string sFile = ca.GetCurrentAssemblyPath() + "\\ApplicationFolders\\61850 XML File Pool\\Report Control Block.xml";
             xRoot.Load(sFile);
 
             string xpath = "/SCL/ReportControl[@datSet='" + nsoLN.NewDataSet + "']";
@@ -1747,7 +1747,7 @@ namespace DongleCIDImport
                 localDoc.LoadXml(strReportControl);
 
                 int maxValue = 4;
-                for (int iCounter = nsoLN.Nodes.Count - 1; iCounter <= 0; iCounter--)
+                for (int iCounter = nsoLN.Nodes.Count - 1; iCounter >= 0; iCounter--)
                 {
                     if (nsoLN.Nodes[iCounter] is RCBTreeNode)
                     {
@@ -1755,19 +1755,19 @@ namespace DongleCIDImport
                         if (((RCBProperties)childRCBTreeNode.NodeProperties).DataSetName.Contains("StatUrg"))
                         {
                             XmlNode RCP = localDoc.GetElementsByTagName("ReportControl")[0];
-                            RCP.Attributes["buffered"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).Buffered.ToString();
-                            RCP.Attributes["buffered"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).BufferTime.ToString();
-                            RCP.Attributes["buffered"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).DataChange.ToString();
+                            RCP.Attributes["buffered"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).Buffered.ToString().ToLower();
+                            RCP.Attributes["bufTime"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).BufferTime.ToString();
+                            RCP.ChildNodes[0].Attributes["dchg"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).DataChange.ToString().ToLower();
                             XmlNode TRGOPS = RCP.ChildNodes[1];
                             if (TRGOPS.Name == "OptFields")
                             {
-                                TRGOPS.Attributes["seqNum"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).SequenceNumber.ToString();
-                                TRGOPS.Attributes["timeStamp"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).TimeStamp.ToString();
-                                TRGOPS.Attributes["dataSet"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).DataSet.ToString();
-                                TRGOPS.Attributes["reasonCode"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).ReasonCode.ToString();
-                                TRGOPS.Attributes["dataRef"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).DataRef.ToString();
-                                TRGOPS.Attributes["entryID"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).EntryID.ToString();
-                                TRGOPS.Attributes["configRef"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).ConfigReference.ToString();
+                                TRGOPS.Attributes["seqNum"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).SequenceNumber.ToString().ToLower();
+                                TRGOPS.Attributes["timeStamp"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).TimeStamp.ToString().ToLower();
+                                TRGOPS.Attributes["dataSet"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).DataSet.ToString().ToLower();
+                                TRGOPS.Attributes["reasonCode"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).ReasonCode.ToString().ToLower();
+                                TRGOPS.Attributes["dataRef"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).DataRef.ToString().ToLower();
+                                TRGOPS.Attributes["entryID"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).EntryID.ToString().ToLower();
+                                TRGOPS.Attributes["configRef"].Value = ((RCBProperties)childRCBTreeNode.NodeProperties).ConfigReference.ToString().ToLower();
                             }
                             maxValue = ((ReportEnabledProperties)((ReportEnabledTreeNode)childRCBTreeNode.Nodes[0]).NodeProperties).Max;
                             if (maxValue < 4)
@@ -1790,7 +1790,7 @@ namespace DongleCIDImport
                     if (maxValue < 4)
                     {
                         XmlNodeList clientlist = localDoc.GetElementsByTagName("ClientLN");
-                        for (int i = 3; i >= maxValue; i--)
+                        for (int i = clientlist.Count - 1; i >= maxValue; i--)
                         {
                             XmlNode remove = clientlist[i];
                             remove.ParentNode.RemoveChild(remove);

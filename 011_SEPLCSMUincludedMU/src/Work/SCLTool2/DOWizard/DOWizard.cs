@@ -342,7 +342,7 @@ namespace DOWizard
 							throw new Exception(Caption+CaptionErrorMessage);
 						}
 					}
-					foreach(DOITreeNode DONode in this._myLNTreeNode.Nodes)
+					foreach(CommonTreeNode DONode in this._myLNTreeNode.Nodes)
 					{
 						if(DONode.Caption==Doname)
 						{
@@ -522,8 +522,8 @@ namespace DOWizard
 						{
 							if(doTypeChild.GetAttribute("name") == "ctlModel" && Doname == "Mod")
 							{
-								XmlElement daiNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL\\");
-								XmlElement valNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"Val", "http://www.iec.ch/61850/2003/SCL\\");
+								XmlElement daiNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL");
+								XmlElement valNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"Val", "http://www.iec.ch/61850/2003/SCL");
 								daiNode.SetAttribute("name" , doTypeChild.GetAttribute("name"));
 								daiNode.SetAttribute("valKind" ,"RO");
 								valNode.InnerText = "status-only";
@@ -533,8 +533,8 @@ namespace DOWizard
 							}
 							else if(doTypeChild.GetAttribute("name") != "ctlModel")
 							{
-								XmlElement daiNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL\\");
-								XmlElement valNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"Val", "http://www.iec.ch/61850/2003/SCL\\");
+								XmlElement daiNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL");
+								XmlElement valNode = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"Val", "http://www.iec.ch/61850/2003/SCL");
 								daiNode.SetAttribute("name" , doTypeChild.GetAttribute("name"));
 								if(doTypeChild.GetAttribute("name") != "d" && doTypeChild.GetAttribute("name") != "ctlModel")
 								{
@@ -609,17 +609,17 @@ namespace DOWizard
 						switch(doType.GetAttribute("cdc"))
 						{
 							case "WYE" :
-								XmlElement DAI = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL\\");
+								XmlElement DAI = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL");
 								DAI.SetAttribute("name","phsA.mag");							
 								doiSCL.FirstChild.AppendChild(DAI);
 								break;
 							case "DEL":
-								XmlElement DAI1 = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL\\");
+								XmlElement DAI1 = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL");
 								DAI1.SetAttribute("name","phsAB.mag");							
 								doiSCL.FirstChild.AppendChild(DAI1);
 								break;
 							case "SEQ":
-								XmlElement DAI2 = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL\\");
+								XmlElement DAI2 = (XmlElement)doiSCL.CreateNode(XmlNodeType.Element,"DAI", "http://www.iec.ch/61850/2003/SCL");
 								DAI2.SetAttribute("name","c1");							
 								doiSCL.FirstChild.AppendChild(DAI2);
 								break;
