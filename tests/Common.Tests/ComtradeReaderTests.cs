@@ -101,6 +101,26 @@ namespace Common.Tests
     }
 
     [Fact]
+    public void DecimalPointsAreReadUnderACommaCulture()
+    {
+      string dir = CopyRecording("rec1999", ".cfg", ".dat");
+      string cfg = Path.Combine(dir, "rec1999.cfg");
+      File.WriteAllText(cfg, File.ReadAllText(cfg).Replace("\n50\r", "\n50.0\r"));
+      CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+      System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+      try
+      {
+        ComtradeData data = Read(dir, "rec1999", "").ComtradeData;
+        Assert.Equal(50.0, data.SystemFrequency);
+        Assert.Equal(0.1, data.AnalogueChannels[1].Multiplier);
+      }
+      finally
+      {
+        System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+      }
+    }
+
+    [Fact]
     public void HeaderIsMappedByTheMapFile()
     {
       RecordingData recording = Read(Recordings, "rec1999", Path.Combine(Recordings, "rec1999.map"));

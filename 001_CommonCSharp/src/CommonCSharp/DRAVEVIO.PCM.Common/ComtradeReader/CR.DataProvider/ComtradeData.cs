@@ -220,7 +220,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
         public double GetSystemFrequency()
 		{
 			string s = GetConfigData(2 + GetNumberOfChannels(),0);		
-			return Convert.ToDouble(s);
+			return Convert.ToDouble(CheckDecimal(s));
 		}
 
 		#endregion
@@ -453,7 +453,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
             nrofLoops = Math.Ceiling(nrofLoops); 		/// Have to round upwards
             loops = Convert.ToInt16(nrofLoops);		/// Convert back to INT
 
-            while (br.PeekChar() > -1)
+            while (br.BaseStream.Position < br.BaseStream.Length)
             {
                 try                                     /// Read through the file data
                 {
