@@ -154,6 +154,21 @@ namespace PCM.Tests
         }
 
         [Fact]
+        public void AMessageWhoseLogFileCannotBeOpenedIsReportedOnce()
+        {
+            FileLogger logger = Configure("unopened", false, true, Category.Message, 2048);
+            logger.LogFilePath = Path.Combine(logger.LogFilePath, "missing");
+            int start = host.Output.ToString().Length;
+
+            new PCMToolMessage("not written", Category.Error);
+            logger.Exit();
+
+            string output = host.Output.ToString().Substring(start);
+            // dropped after one try, not tried again and again
+            Assert.Equal(2, output.Split(new string[] { "Failed to open log file" }, StringSplitOptions.None).Length);
+        }
+
+        [Fact]
         public void PCMToolExceptionCarriesItsCauseAndLogsItself()
         {
             FileLogger logger = Configure("exception", false, true, Category.Error, 2048);

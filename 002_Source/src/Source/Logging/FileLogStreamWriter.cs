@@ -32,7 +32,8 @@ namespace DRAVEVIO.PCM.Utility.Logging
 			{
 				OpenFile(fullLogFileName, maxFileSize);
 
-				logStreamWriter.WriteLine(logText);
+				if (logStreamWriter != null)
+					logStreamWriter.WriteLine(logText);
 
 				CloseFile();
 			}
@@ -140,6 +141,7 @@ namespace DRAVEVIO.PCM.Utility.Logging
 			}
 			catch (Exception e)
 			{
+				logStreamWriter = null;
 				LoggerObject objLogger = new LoggerObject("Failed to open log file: " + e.Message, Category.Error,"","");
 				objLogger.LogToOutputWindow();
 			}
