@@ -86,6 +86,13 @@ namespace PCM.Tests
             text.Append("Bay E01");
             text.Save(Path.Combine(folder, text.Name));
             Assert.Equal(new string[] { "IED A1", "Bay E01" }, File.ReadAllLines(Path.Combine(folder, text.Name)));
+
+            // made without a type, then set to binary
+            PCMNativeFileDescription typedLater = new PCMNativeFileDescription();
+            typedLater.Type = FileType.BinaryFile;
+            typedLater.Append(block, 3);
+            typedLater.Save(Path.Combine(folder, "later.bin"));
+            Assert.Equal(new byte[] { 0, 1, 2 }, File.ReadAllBytes(Path.Combine(folder, "later.bin")));
         }
     }
 }

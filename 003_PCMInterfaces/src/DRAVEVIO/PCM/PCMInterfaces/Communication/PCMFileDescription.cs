@@ -89,7 +89,11 @@ namespace DRAVEVIO.PCM.PCMInterfaces.Communication
 			get {return fileType;}
 			set{
 				if (fileType == FileType.NotDefined)
+				{
 					fileType = value;
+					if (fileType == FileType.BinaryFile && data == null)
+						data = new byte [1000];
+				}
 			}
 		}
 
