@@ -551,8 +551,17 @@ namespace DRAVEVIO.PCM.Data
             }
             finally
             {
-                Directory.Delete(text, recursive: true);
-                Monitor.Exit(this);
+                try
+                {
+                    if (text != null && Directory.Exists(text))
+                    {
+                        Directory.Delete(text, recursive: true);
+                    }
+                }
+                finally
+                {
+                    Monitor.Exit(this);
+                }
             }
             return result;
         }
