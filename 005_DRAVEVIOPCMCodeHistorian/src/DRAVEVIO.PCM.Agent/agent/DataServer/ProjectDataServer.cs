@@ -108,6 +108,7 @@ namespace DRAVEVIO.PCM.Data
             if (allServers == null)
             {
                 localServers.Add(serverInstanceName);
+                fillState = ServersListFillState.DONE;
                 return;
             }
 
