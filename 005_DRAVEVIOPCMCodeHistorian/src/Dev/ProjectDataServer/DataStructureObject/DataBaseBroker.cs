@@ -1219,7 +1219,7 @@ namespace DRAVEVIO.PCM.Data
                         this.tablePartitioner.DsoOwnerLookupTable.Add(objRow["ObjectID"].ToString(), partitionStart);
                         this.tablePartitioner.NsoOwnerLookupTable.Add(nsoGuid, partitionStart);
                         #endregion
-                        this.projectDataServer.copyPostEvent(originalGuids[i], objRow["ObjectID"].ToString(), objRow["ParentID"].ToString(), structure, (DataStructureObjectType)objRow["ObjectType"], structurces, objRow["Caption"].ToString(), this.objectCounter, this.objectCount, oldNsoGuid, nsoGuid, newNsoGuids[objRow["ParentID"].ToString()].ToString());
+                        this.projectDataServer.copyPostEvent(originalGuids[i], objRow["ObjectID"].ToString(), objRow["ParentID"].ToString(), structure, (DataStructureObjectType)objRow["ObjectType"], structurces, objRow["Caption"].ToString(), this.objectCounter, this.objectCount, oldNsoGuid, nsoGuid, newNsoGuids[objRow["ParentID"].ToString()]);
                         // Generate NSO guid of the next object in the structure
                         nsoGuid = Guid.NewGuid().ToString();
                     }
