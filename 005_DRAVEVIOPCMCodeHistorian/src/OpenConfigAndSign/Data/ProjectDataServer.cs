@@ -346,7 +346,7 @@ namespace DRAVEVIO.PCM.Data
                                         }
                                         catch (Exception ex)
                                         {
-                                            this.generateAndThrowErrorMessage(ex);
+                                            this.generateErrorMessage(ex);
                                         }
                                     }
 
@@ -360,7 +360,7 @@ namespace DRAVEVIO.PCM.Data
                                         }
                                         catch (Exception ex)
                                         {
-                                            this.generateAndThrowErrorMessage(ex);
+                                            this.generateErrorMessage(ex);
                                         }
                                     }
                                 }
