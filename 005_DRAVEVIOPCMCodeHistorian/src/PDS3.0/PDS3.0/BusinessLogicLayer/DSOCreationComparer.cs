@@ -79,7 +79,7 @@ namespace DRAVEVIO.PCM.Data
 						DateTime createdY = ((DataStructureObject)y).Created;
 						return m_direction == SortDirection.Ascending ? createdX.CompareTo(createdY) : createdY.CompareTo(createdX);
 					}
-					else if( posX.BasePosition == 0 )
+					else if( posX.BasePosition == -1 )
 					{
 						return(m_direction == SortDirection.Ascending ? 1 : -1);
 						
