@@ -132,7 +132,12 @@ namespace DRAVEVIO.PCM.Data
                         while ((entry = s.GetNextEntry()) != null)
                         {
 
-                            string fileName = Path.Combine(sourceDir, entry.Name);
+                            string fileName = Path.GetFullPath(Path.Combine(sourceDir, entry.Name));
+
+                            if (!fileName.StartsWith(Path.GetFullPath(sourceDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                            {
+                                throw new Exception("Import project failed. The archive contains an invalid entry name: " + entry.Name);
+                            }
 
                             FileStream streamWriter = null;
 
@@ -614,15 +619,22 @@ namespace DRAVEVIO.PCM.Data
                             System.IO.File.Delete(serverFile);
                         }
 
-                        deleteTemporaryImportFiles(sourceDir);
+                        if (isArchive == true)
+                        {
+                            deleteTemporaryImportFiles(sourceDir);
+                        }
                         throw new Exception(resourceManager.GetString("errorCheckSQLServerVersions"));
                     }
+                    throw;
                 }
                 catch (Exception ex)
                 {
                     DeleteProject(targetServer, validatedProjectName);
 
-                    deleteTemporaryImportFiles(sourceDir);
+                    if (isArchive == true)
+                    {
+                        deleteTemporaryImportFiles(sourceDir);
+                    }
 
                     throw;
                 }

@@ -101,6 +101,28 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void AFailedImportFromAFolderKeepsTheFolder()
+        {
+            ProjectDataServer server = TestServer.Start("IMPORTS");
+            // an export of the older form, whose tables SQL Server's bcp.exe reads in: this machine has none
+            string folder = Path.Combine(TestServer.Root, "legacy-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "ProjectExport.ini"), new string[] { "[GENERAL]", "DataBaseName=Legacy", "Export_file_version=1.0" });
+            File.WriteAllText(Path.Combine(folder, "DataTable$Objects.txt"), "");
+            try
+            {
+                string sql = TestServer.Local(server);
+                Assert.ThrowsAny<Exception>(delegate { server.ImportProject(folder, sql); });
+                Assert.Equal(2, Directory.GetFiles(folder).Length);
+                Assert.DoesNotContain("Legacy", server.GetProjects(sql));
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
+        [Fact]
         public void ListsTheServersOfThisMachine()
         {
             ProjectDataServer server = TestServer.Start("SERVERS");
