@@ -4,6 +4,7 @@ using System.Threading;
 using DRAVEVIO.PCM.Data;
 using DRAVEVIO.PCM.Data.EnumTypes;
 using DRAVEVIO.PCM.Data.Events;
+using DRAVEVIO.PCM.Data.Exceptions;
 using Xunit;
 
 namespace Data.Tests
@@ -56,6 +57,9 @@ namespace Data.Tests
                 Assert.Same(node, server.GetObject(node.GuidValue));
                 Assert.Equal(nso, server.GetNsoGuid(node.GuidValue, DataStructureType.PCMSTRUCTURE));
                 Assert.Same(node, server.GetObject(nso.ToString(), true));
+                // an object does not become a project or a subroot
+                Assert.Throws<IllegalDataStructureObjectTypeChangeRequestException>(delegate { device.DataStructureObjectType = DataStructureObjectType.PROJECT; });
+                Assert.Equal(DataStructureObjectType.DEVICE, device.DataStructureObjectType);
 
                 Guid functionalNso = Guid.NewGuid();
                 server.InsertObject(bay, root, DataStructureType.FUNCTIONAL);

@@ -383,7 +383,7 @@ namespace DRAVEVIO.PCM.Data
             // DataStructureObjects because of the relations to (for examle) parent and child dataStructureObjects etc.
             created = DateTime.Now;
             //By setting an offset to the microsecond measurement we have a chance to resolve what DataStructureObject was created first
-            if ((created - lastTimeStamp).Milliseconds < 4)
+            if ((created - lastTimeStamp).TotalMilliseconds < 4)
             {
                 created = lastTimeStamp.AddMilliseconds(4);
                 lastTimeStamp = created;
@@ -548,7 +548,7 @@ namespace DRAVEVIO.PCM.Data
                     throw new DataStructureObjectDisposedException(this.guidValue);
                 }
 
-                if(value != DataStructureObjectType.PROJECT || value != DataStructureObjectType.SUBROOT)
+                if(value != DataStructureObjectType.PROJECT && value != DataStructureObjectType.SUBROOT)
                 {
 
                     if (this.dataStructureObjectType == DataStructureObjectType.PROJECT)
