@@ -47,6 +47,27 @@ namespace DRAVEVIO.PCM.Data
                     }
                 }
             }
+            else
+            {
+                foreach (SerializationBinding sB in bindingList)
+                {
+                    if (sB.SourceAssemblyInformation != null && typeName.Contains(sB.SourceAssemblyInformation))
+                    {
+                        typeName = typeName.Replace(sB.SourceAssemblyInformation, sB.TargetAssemblyInformation);
+                    }
+                    else if (sB.SourceAssemblyName != null && typeName.Contains(sB.SourceAssemblyName))
+                    {
+                        foreach (TypeNameBinding tNB in sB.TypeNameBindingList)
+                        {
+                            if (typeName.Contains(tNB.SourceTypeName))
+                            {
+                                typeName = typeName.Replace(tNB.SourceTypeName, tNB.TargetTypeName);
+                            }
+                        }
+                        typeName = typeName.Replace(sB.SourceAssemblyName, sB.TargetAssemblyName);
+                    }
+                }
+            }
 
             return Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
         }
