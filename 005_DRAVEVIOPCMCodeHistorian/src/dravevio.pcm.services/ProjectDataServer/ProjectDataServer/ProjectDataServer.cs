@@ -110,6 +110,12 @@ namespace DRAVEVIO.PCM.Data
                     }
 
                     // Only call if RelationShips are loaded
+                    if (oldParentObject.RelationShipsLoaded)
+                    {
+                        oldParentObject.RemoveChildNode(childObject, structure);
+                    }
+
+                    // Only call if RelationShips are loaded
                     if (childObject.RelationShipsLoaded)
                     {
                         childObject.SetParent(newParentObject, structure);
@@ -490,7 +496,7 @@ namespace DRAVEVIO.PCM.Data
                 }
                 updatePositionNumber++;
 
-                if (objectPosition.BasePosition == -1 && childNodeCountIsMoreThanZero != false && !anyNodeWithPositions ||
+                if (objectPosition.BasePosition == -1 && childNodeCountIsMoreThanZero != false && anyNodeWithPositions ||
                     objectPosition.BasePosition > -1 && existsNodeWithTheSameOrder != false && !anyNodeWithPositions ||
                     objectPosition.BasePosition > -1 && !existsNodeWithTheSameOrder && forceUpdate != false && objectToBeUpdated.DataStructureObjectType != DataStructureObjectType.FUNCTION && objectToBeUpdated.DataStructureObjectType != DataStructureObjectType.FUNCTIONGROUP && !anyNodeWithPositions)
                 {
@@ -884,41 +890,48 @@ namespace DRAVEVIO.PCM.Data
 
                     // Do checks to see if CopyObject can be done.
                     this.invokeCreateEvents = false;
-                    this.ForceCommandPoolDraining();
+                    try
+                    {
+                        this.ForceCommandPoolDraining();
 
-                    string objectCopiedGuid = this.dataBaseBroker.CopyObject(sourceObject.GuidValue, targetParentObject.GuidValue, dataStructureType, false, newNsoGuid);
+                        string objectCopiedGuid = this.dataBaseBroker.CopyObject(sourceObject.GuidValue, targetParentObject.GuidValue, dataStructureType, false, newNsoGuid);
 
-                    // Update CachedView.
-                    DataStructureObject parentObject = (DataStructureObject)targetParentObject;
-                    DataStructureObject childObject = (DataStructureObject)this.GetObject(objectCopiedGuid);
+                        // Update CachedView.
+                        DataStructureObject parentObject = (DataStructureObject)targetParentObject;
+                        DataStructureObject childObject = (DataStructureObject)this.GetObject(objectCopiedGuid);
                     
-                    if (position != -1)
-                    {
-                        childObject.SetPosition(dataStructureType, new Position(position, offset));
-                    }
-                    else
-                    {
-                        this.UpdateObjectOrder(childObject, dataStructureType, true);
-                    }
-
-                    parentObject.AddChildNode(childObject, dataStructureType);
-                    childObject.SetParent(parentObject, dataStructureType);
-
-                    lock (this.objects.SyncRoot)
-                    {
-                        if (!this.objects.ContainsKey(childObject.GuidValue))
+                        if (position != -1)
                         {
-                            this.objects.Add(childObject.GuidValue, childObject);
+                            childObject.SetPosition(dataStructureType, new Position(position, offset));
                         }
+                        else
+                        {
+                            this.UpdateObjectOrder(childObject, dataStructureType, true);
+                        }
+
+                        parentObject.AddChildNode(childObject, dataStructureType);
+                        childObject.SetParent(parentObject, dataStructureType);
+
+                        lock (this.objects.SyncRoot)
+                        {
+                            if (!this.objects.ContainsKey(childObject.GuidValue))
+                            {
+                                this.objects.Add(childObject.GuidValue, childObject);
+                            }
+                        }
+
+                        #region Create events
+
+                        this.invokeCreateEvents = true;
+
+                        #endregion
+
+                        return childObject;
                     }
-
-                    #region Create events
-
-                    this.invokeCreateEvents = true;
-
-                    #endregion
-
-                    return childObject;
+                    finally
+                    {
+                        this.invokeCreateEvents = true;
+                    }
                 }
                 throw new DataStructureObjectNotFoundException(targetParentObject.GuidValue, "parent");
             }
