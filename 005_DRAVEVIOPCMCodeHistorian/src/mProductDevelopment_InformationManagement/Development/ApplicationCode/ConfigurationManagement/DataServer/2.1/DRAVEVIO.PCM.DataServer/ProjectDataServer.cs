@@ -114,7 +114,7 @@ namespace DRAVEVIO.PCM.Data
                 {
                     aj.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
                 }
-                else 
+                else if (e.Number != 5170)
                 {
                     throw new Exception(this.dataServerCaption + ": " + e.Message);
                 }
