@@ -85,7 +85,7 @@ namespace DRAVEVIO.PCM.Data.Helpers
         {
             string tableName = constructTableName(SqlCommandBuilder.TABLENAME_PROPERTYTABLES, postFix);
 
-            SqlCommand cmd = new SqlCommand("CREATE TABLE [" + tableName + "] ( GUID varchar(50) NOT NULL, PropertyTableName nvarchar(100) NOT NULL, ObjectReference nvarchar(50) NOT NULL, Value image NOT NULL ); " +
+            SqlCommand cmd = new SqlCommand("CREATE TABLE [" + tableName + "] ( GUID varchar(50) NOT NULL, PropertyTableName nvarchar(100) NOT NULL, ObjectReference varchar(50) NOT NULL, Value image NOT NULL ); " +
                                 "ALTER TABLE [" + tableName + "] ADD " +
                                 "CONSTRAINT [PK_" + tableName + "] PRIMARY KEY NONCLUSTERED (GUID) WITH FILLFACTOR = " + FILLFACTOR + ";" +
                                 // Neccesary for select COUNT(*) statements to work...
@@ -720,12 +720,12 @@ namespace DRAVEVIO.PCM.Data.Helpers
             // If Modified is null, it might mean that generic attribute should be null.
             if (dataStructureObject.GenericAttribute == null)
             {
-                cmd.CommandText = "UPDATE [" + constructTableName(TABLENAME_OBJECTS, dataStructureObject.Owner) + "] SET genericAttr = NULL WHERE Objects.GUID = @dsoGuid";
+                cmd.CommandText = "UPDATE [" + constructTableName(TABLENAME_OBJECTS, dataStructureObject.Owner) + "] SET genericAttr = NULL WHERE GUID = @dsoGuid";
                 cmd.Parameters.Add(NVarCharParameter("@dsoGuid", dataStructureObject.GuidValue));
             }
             else
             {
-                cmd.CommandText = "UPDATE [" + constructTableName(TABLENAME_OBJECTS, dataStructureObject.Owner) + "] SET genericAttr = @genericAttr WHERE Objects.GUID = @dsoGuid";
+                cmd.CommandText = "UPDATE [" + constructTableName(TABLENAME_OBJECTS, dataStructureObject.Owner) + "] SET genericAttr = @genericAttr WHERE GUID = @dsoGuid";
                 cmd.Parameters.Add(NVarCharParameter("@genericAttr", dataStructureObject.GetGenericAttribute));
                 cmd.Parameters.Add(NVarCharParameter("@dsoGuid", dataStructureObject.GuidValue));
             }
