@@ -840,7 +840,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                         }
                         if (statNrmlSizeOneAddition < 250)
                         {
-                            xnlFilter = xndoc.SelectNodes("/SCL/FCDA");
+                            xnlFilter = xndoc.SelectNodes("/SCL/DataSet[@name='TempDataset']/FCDA");
                             if (xnlFilter.Count > 0)
                             {
                                 for (int h = 0; h < xnlFilter.Count; h++)
@@ -852,17 +852,17 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                                         case "ACD_phase":
                                             {
 
-                                                statNrmlSizeTwoAddition += short.Parse(htDoType["ACD_phase"].ToString());
+                                                statNrmlSizeOneAddition += short.Parse(htDoType["ACD_phase"].ToString());
                                                 break;
                                             }
                                         case "ACT_simple":
                                             {
-                                                statNrmlSizeTwoAddition += short.Parse(htDoType["ACT_simple"].ToString());
+                                                statNrmlSizeOneAddition += short.Parse(htDoType["ACT_simple"].ToString());
                                                 break;
                                             }
                                         case "SPS":
                                             {
-                                                statNrmlSizeTwoAddition += short.Parse(htDoType["SPS"].ToString());
+                                                statNrmlSizeOneAddition += short.Parse(htDoType["SPS"].ToString());
                                                 break;
                                             }
                                     }
