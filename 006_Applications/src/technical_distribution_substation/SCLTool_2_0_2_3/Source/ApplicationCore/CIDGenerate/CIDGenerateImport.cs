@@ -41,6 +41,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                 XmlNodeList measurementNodesList = this.XmlHelper.GetDocumentNodes(ref this.UserXmlDoc, "/Substation/Measurement[@devicereference='" + deviceReference + "']");
                 foreach (XmlNode measurementNode in measurementNodesList)
                 {
+                    channel123Net1 = channel123Net2 = channel456Net1 = channel456Net2 = channel7Net1 = channel7Net2 = channel8Net1 = channel8Net2 = string.Empty;
                     //get ch1/ch2/ch3 of NET1 and NET2
                     if (measurementNode.Attributes["channel123NET"].InnerText == MeasType1)
                     {
