@@ -370,6 +370,21 @@ namespace SCLTool.Tests
             Assert.Equal(DragDropEffects.None, lnOver.Effect);
         }
 
+        [Fact]
+        public void TheDataSetEditorTakesADOIOfLLN0Once()
+        {
+            IEDTreeNode ied = ImportHandmade();
+            LNTreeNode lln0 = (LNTreeNode)Node(ied, "LD0/LLN0");
+            AddDOI(Menu(lln0, "DO Wizard"), "Ind", "1");
+            Content editor = Menu((DSTreeNode)Node(lln0, "StatUrg"), "DataSet Editor");
+            DataTable fcda = (DataTable)Field(editor, "dataTableFCDA");
+            int rows = fcda.Rows.Count;
+
+            Drop(editor, Node(lln0, "Ind1"));
+            Drop(editor, Node(lln0, "Ind1"));
+            Assert.Equal(rows + 3, fcda.Rows.Count);
+        }
+
         static void Drop(Content editor, CommonTreeNode node)
         {
             Call(editor, "dataGrid1_DragDrop", null, new DragEventArgs(new DataObject(node), 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));

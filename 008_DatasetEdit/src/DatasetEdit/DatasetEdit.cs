@@ -206,13 +206,13 @@ namespace DatasetEdit
 				st.WriteLine(_myDSTreeNode.DataSetSCL);
 				st.Close();
 
-				_datasetElement.LoadXml(_myDSTreeNode.DataSetSCL);
-
 				//import xmlschema from SCL schema file pool\dataset.xsd
 				string sFileName=_currentAssembly.GetCurrentAssemblyPath();
 				sFileName += "\\SCL schema file pool\\dataset.xsd";
 				
 				dataSet1.ReadXmlSchema(sFileName);
+
+				_datasetElement.LoadXml(_myDSTreeNode.DataSetSCL);
 				XmlReaderSettings readerSettings = new XmlReaderSettings();
 				readerSettings.DtdProcessing = DtdProcessing.Ignore;
 				readerSettings.XmlResolver = null;
@@ -516,9 +516,9 @@ namespace DatasetEdit
 							DataView dv = this.dataTableFCDA.DefaultView;
 							StringBuilder strSearch = new StringBuilder();
 							strSearch.Append("ldInst = '" + row["ldInst"].ToString().Replace("'", "''") + "' and ");
-							strSearch.Append("prefix = '" + row["prefix"].ToString().Replace("'", "''") + "' and ");
+							strSearch.Append("ISNULL(prefix, '') = '" + row["prefix"].ToString().Replace("'", "''") + "' and ");
 							strSearch.Append("lnClass = '" + row["lnClass"].ToString().Replace("'", "''") + "' and ");
-							strSearch.Append("lnInst = '" + row["lnInst"].ToString().Replace("'", "''") + "' and ");
+							strSearch.Append("ISNULL(lnInst, '') = '" + row["lnInst"].ToString().Replace("'", "''") + "' and ");
 							strSearch.Append("doName = '" + row["doName"].ToString().Replace("'", "''") + "' and ");
 							strSearch.Append("fc = '" + row["fc"].ToString().Replace("'", "''") + "' and ");
 							strSearch.Append("daName = '" + row["daName"].ToString().Replace("'", "''") + "'");
@@ -722,7 +722,7 @@ namespace DatasetEdit
 				{
 					foreach (XmlNode sdo in dtElement.GetElementsByTagName("SDO"))
 					{
-						GetDaDataForDo(sdo.Attributes.GetNamedItem("type").Value, sFc, dttDoc, ref alDaNames);
+						GetDaDataForSdo(sDaNameToCreate + "." + sdo.Attributes.GetNamedItem("name").Value, sdo.Attributes.GetNamedItem("type").Value, sFc, dttDoc, alDaNames);
 					}
 					foreach (XmlNode ch in dtElement.GetElementsByTagName("DA"))
 					{
