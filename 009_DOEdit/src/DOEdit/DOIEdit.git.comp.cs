@@ -521,6 +521,8 @@ namespace DOIEdit
 					break;
 				case DataRowAction.Commit:
 					break;
+				case DataRowAction.Rollback:
+					break;
 				default:
 					throw new Exception(strErr);
 				
