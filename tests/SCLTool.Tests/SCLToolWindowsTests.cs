@@ -235,6 +235,29 @@ namespace SCLTool.Tests
         }
 
         [Fact]
+        public void ACidWithAnotherIedBeforeItsClientAndNoReportControlIsImported()
+        {
+            XmlDocument handmade = new XmlDocument();
+            handmade.Load(Path.Combine(TestFolder, "HandmadeBay.cid"));
+            XmlNamespaceManager ns = new XmlNamespaceManager(handmade.NameTable);
+            ns.AddNamespace("scl", "http://www.iec.ch/61850/2003/SCL");
+            XmlElement client = (XmlElement)handmade.SelectSingleNode("//scl:IED[@name='SCADA']", ns);
+            XmlElement meter = (XmlElement)client.CloneNode(true);
+            meter.SetAttribute("name", "Meter");
+            meter.SetAttribute("type", "Energy meter");
+            client.ParentNode.InsertBefore(meter, client);
+            XmlNode report = handmade.SelectSingleNode("//scl:ReportControl", ns);
+            report.ParentNode.RemoveChild(report);
+            handmade.Save(Path.Combine(_tempFolder, "meter.cid"));
+
+            Import(Path.Combine(_tempFolder, "meter.cid"));
+
+            Assert.Empty(_modal.Messages);
+            Assert.Equal("StatUrg", Texts(Node(_tree.Nodes[0], "Bay7/LD0/LLN0")));
+            Assert.Equal("SCADA", ClientConverter.allvalues[0]);
+        }
+
+        [Fact]
         public void ADOIIsSkippedWhenItDoesNotHoldTheCdcOfItsDOType()
         {
             XmlDocument handmade = new XmlDocument();

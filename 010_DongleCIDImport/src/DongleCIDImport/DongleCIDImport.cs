@@ -731,7 +731,10 @@ namespace DongleCIDImport
                         }
                     }
 
-                    ((IEDProperties)iedNode.NodeProperties).updateRptId = _tempIEDProperties.updateRptId;
+                    if (_tempIEDProperties != null)
+                    {
+                        ((IEDProperties)iedNode.NodeProperties).updateRptId = _tempIEDProperties.updateRptId;
+                    }
                     _tempIEDProperties = null;
 
                     if (iedNode.ImportedFileType != "CID")
@@ -1356,13 +1359,11 @@ namespace DongleCIDImport
         {
             XmlNodeList xnIED = doc.GetElementsByTagName("IED");
             int count = 0;
-            int i = 0;
             foreach (XmlNode xChildNode in xnIED)
             {
                 if (xChildNode.Attributes.GetNamedItem("type").Value.ToString() == "OPCServer" || xChildNode.Attributes.GetNamedItem("type").Value.ToString() == "General Client")
                 {
-                    i++;
-                    ClientConverter.allvalues[count] = xnIED[i].Attributes["name"].Value;
+                    ClientConverter.allvalues[count] = xChildNode.Attributes["name"].Value;
                     count++;
                 }
             }
