@@ -438,6 +438,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
             {
                 foreach (XmlNode nodes in MeasurementChannelNodes)
                 {                   
+                    NET1string = NET2string = NET1string1 = NET2string2 = threeString = fourString = oneString = twoString = string.Empty;
                     if (nodes.Attributes["channel123NET"].InnerText == onNetnodestr)
                     {
                         NET1string = nodes.Attributes["channel123UI"].InnerText;
