@@ -2303,7 +2303,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
 
                         if (lnChildCount1 < 250)
                         {
-                            XmlNodeList AvailableDatasetNrmlB = protectionNrmlBuuu.SelectNodes("/SCL/FCDA");
+                            XmlNodeList AvailableDatasetNrmlB = protectionNrmlBuuu.SelectNodes("/SCL/DataSet[@name='TempDataset']/FCDA");
                             if (AvailableDatasetNrmlB.Count > 0)
                             {
                                 for (int tempCount = 0; tempCount < AvailableDatasetNrmlB.Count; tempCount++)
@@ -2312,13 +2312,13 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                     switch (dotype)
                                     {
                                         case "ACD_phase":
-                                            lnChildCount2 = lnChildCount2 + short.Parse(htDoType["ACD_phase"].ToString());
+                                            lnChildCount1 = lnChildCount1 + short.Parse(htDoType["ACD_phase"].ToString());
                                             break;
                                         case "ACT_simple":
-                                            lnChildCount2 = lnChildCount2 + short.Parse(htDoType["ACT_simple"].ToString());
+                                            lnChildCount1 = lnChildCount1 + short.Parse(htDoType["ACT_simple"].ToString());
                                             break;
                                         case "SPS":
-                                            lnChildCount2 = lnChildCount2 + short.Parse(htDoType["SPS"].ToString());
+                                            lnChildCount1 = lnChildCount1 + short.Parse(htDoType["SPS"].ToString());
                                             break;
                                     }
                                     if (lnChildCount1 > 250)
