@@ -51,9 +51,9 @@ namespace DRAVEVIO.PCM.Data
             }
 
             // Pre-event
-            if (q != null && silentMode == false)
+            if (ImportProjectPreEvent != null && silentMode == false)
             {
-                foreach (Delegate item in q.GetInvocationList())
+                foreach (Delegate item in ImportProjectPreEvent.GetInvocationList())
                 {
                     try
                     {
@@ -72,9 +72,9 @@ namespace DRAVEVIO.PCM.Data
 
 
 
-            if (h != null && silentMode == false)
+            if (ExportImportStatusChanged != null && silentMode == false)
             {
-                h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Prepare"), null, resourceManager.GetString("IMPORTEXPORT_Initializing"), null, " "));
+                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Prepare"), null, resourceManager.GetString("IMPORTEXPORT_Initializing"), null, " "));
             }
 
             proceedImport = true;
@@ -102,9 +102,9 @@ namespace DRAVEVIO.PCM.Data
                 {
                     #region -> extracting
 
-                    if (h != null && silentMode == false)
+                    if (ExportImportStatusChanged != null && silentMode == false)
                     {
-                        h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_extract"), null, resourceManager.GetString("IMPORT_Details_CreateTempFolder"), null, resourceManager.GetString("IMPORTEXPORT_FilePrefix") + sourceDir));
+                        ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_extract"), null, resourceManager.GetString("IMPORT_Details_CreateTempFolder"), null, resourceManager.GetString("IMPORTEXPORT_FilePrefix") + sourceDir));
                     }
 
                     if (!Directory.Exists(sourceDir))
@@ -119,9 +119,9 @@ namespace DRAVEVIO.PCM.Data
                         }
                     }
 
-                    if (h != null && silentMode == false)
+                    if (ExportImportStatusChanged != null && silentMode == false)
                     {
-                        h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_extract"), null, resourceManager.GetString("IMPORTEXPORT_Initializing"), "", " "));
+                        ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_extract"), null, resourceManager.GetString("IMPORTEXPORT_Initializing"), "", " "));
                     }
 
                     if (isArchive == true)
@@ -202,9 +202,9 @@ namespace DRAVEVIO.PCM.Data
 
                     #region -> gathering info
 
-                    if (h != null && silentMode == false)
+                    if (ExportImportStatusChanged != null && silentMode == false)
                     {
-                        h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORTEXPORT_Analyzing"), null, resourceManager.GetString("IMPORTEXPORT_GatherInfo"), null, " "));
+                        ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORTEXPORT_Analyzing"), null, resourceManager.GetString("IMPORTEXPORT_GatherInfo"), null, " "));
                     }
 
                     if (proceedImport == true)
@@ -282,9 +282,9 @@ namespace DRAVEVIO.PCM.Data
                     else
                     {
                         deleteTemporaryImportFiles(sourceDir);
-                        if (h != null && silentMode == false)
+                        if (ExportImportStatusChanged != null && silentMode == false)
                         {
-                            h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                            ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                         }
                     }
                     #endregion
@@ -298,9 +298,9 @@ namespace DRAVEVIO.PCM.Data
 
                         if (proceedImport == true)
                         {
-                            if (h != null && silentMode == false)
+                            if (ExportImportStatusChanged != null && silentMode == false)
                             {
-                                h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, resourceManager.GetString("IMPORTEXPORT_ImportDatabase"), null, " "));
+                                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, resourceManager.GetString("IMPORTEXPORT_ImportDatabase"), null, " "));
                             }
 
                             string[] files = Directory.GetFiles(sourceDir);
@@ -324,9 +324,9 @@ namespace DRAVEVIO.PCM.Data
                         else
                         {
                             deleteTemporaryImportFiles(sourceDir);
-                            if (h != null && silentMode == false)
+                            if (ExportImportStatusChanged != null && silentMode == false)
                             {
-                                h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                             }
                         }
                         #endregion
@@ -340,9 +340,9 @@ namespace DRAVEVIO.PCM.Data
 
                             try
                             {
-                                if (h != null && silentMode == false)
+                                if (ExportImportStatusChanged != null && silentMode == false)
                                 {
-                                    h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_CreateProject"), null, resourceManager.GetString("IMPORT_Details_CreateDB"), null, " "));
+                                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_CreateProject"), null, resourceManager.GetString("IMPORT_Details_CreateDB"), null, " "));
                                 }
 
                                 SqlCommand command = SqlCommandBuilder.CREATEDATABASE(validatedProjectName, targetServer);
@@ -362,9 +362,9 @@ namespace DRAVEVIO.PCM.Data
                         else
                         {
                             deleteTemporaryImportFiles(sourceDir);
-                            if (h != null && silentMode == false)
+                            if (ExportImportStatusChanged != null && silentMode == false)
                             {
-                                h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                             }
                         }
 
@@ -374,9 +374,9 @@ namespace DRAVEVIO.PCM.Data
                         {
                             if (proceedImport == true)
                             {
-                                if (h != null && silentMode == false)
+                                if (ExportImportStatusChanged != null && silentMode == false)
                                 {
-                                    h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_CreateProject"), null, resourceManager.GetString("IMPORT_Details_CreateTables"), null, " "));
+                                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_CreateProject"), null, resourceManager.GetString("IMPORT_Details_CreateTables"), null, " "));
                                 }
 
                                 targetStatements.Add(SqlCommandBuilder.CREATESIGNALTABLE());
@@ -418,9 +418,9 @@ namespace DRAVEVIO.PCM.Data
                                     deleteTemporaryImportFiles(sourceDir);
                                 }
 
-                                if (h != null && silentMode == false)
+                                if (ExportImportStatusChanged != null && silentMode == false)
                                 {
-                                    h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                                 }
                             }
                         }
@@ -448,9 +448,9 @@ namespace DRAVEVIO.PCM.Data
 
                             dataBaseBroker.PerformImmediateSqlStatements(targetStatements, targetServer, validatedProjectName);
 
-                            if (h != null && silentMode == false)
+                            if (ExportImportStatusChanged != null && silentMode == false)
                             {
-                                h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_CreateProject"), null, resourceManager.GetString("IMPORT_Details_Connecting"), null, " "));
+                                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_CreateProject"), null, resourceManager.GetString("IMPORT_Details_Connecting"), null, " "));
                             }
                             #endregion
                         }
@@ -463,9 +463,9 @@ namespace DRAVEVIO.PCM.Data
                                 deleteTemporaryImportFiles(sourceDir);
                             }
 
-                            if (h != null && silentMode == false)
+                            if (ExportImportStatusChanged != null && silentMode == false)
                             {
-                                h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                             }
                         }
 
@@ -475,9 +475,9 @@ namespace DRAVEVIO.PCM.Data
                         Process process = new Process();
 
 
-                        if (h != null && silentMode == false)
+                        if (ExportImportStatusChanged != null && silentMode == false)
                         {
-                            h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, null, null, " "));
+                            ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, null, null, " "));
                         }
 
                         ArrayList processResults = new ArrayList();
@@ -541,9 +541,9 @@ namespace DRAVEVIO.PCM.Data
                                 }
 
 
-                                if (h != null && silentMode == false)
+                                if (ExportImportStatusChanged != null && silentMode == false)
                                 {
-                                    h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, resourceManager.GetString("IMPORT_Details_WorkingOnTable"), tableName, resourceManager.GetString("IMPORTEXPORT_FilePrefix") + Path.Combine(sourceDir, ImportExportConstants.TableNameConstants.TABLEPREFIX + tableName + ImportExportConstants.TableNameConstants.TXTEXTENSION)));
+                                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORT_General_Importing"), null, resourceManager.GetString("IMPORT_Details_WorkingOnTable"), tableName, resourceManager.GetString("IMPORTEXPORT_FilePrefix") + Path.Combine(sourceDir, ImportExportConstants.TableNameConstants.TABLEPREFIX + tableName + ImportExportConstants.TableNameConstants.TXTEXTENSION)));
                                 }
 
                                 string arguments = null;
@@ -581,9 +581,9 @@ namespace DRAVEVIO.PCM.Data
 
                                 if (bpcProcessResult.IndexOf("NativeError") > 0 || bpcProcessResult.IndexOf("Syntax Error") > 0)
                                 {
-                                    if (aj != null)
+                                    if (MessageGenerated != null)
                                     {
-                                        aj(new MessageEventEventArgs(dataServerCaption + ": " + resourceManager.GetString("MESSAGE_EXCEPTION_ImportProcessFailed") + " " + resourceManager.GetString("REASON") + " " + bpcProcessResult, MessageCategory.Fatal));
+                                        MessageGenerated(new MessageEventEventArgs(dataServerCaption + ": " + resourceManager.GetString("MESSAGE_EXCEPTION_ImportProcessFailed") + " " + resourceManager.GetString("REASON") + " " + bpcProcessResult, MessageCategory.Fatal));
                                         throw new System.Exception(this.dataServerCaption + ": " + resourceManager.GetString("MESSAGE_EXCEPTION_ImportProcessFailed"));
                                     }
                                     else
@@ -599,9 +599,9 @@ namespace DRAVEVIO.PCM.Data
 
                                 deleteTemporaryImportFiles(sourceDir);
 
-                                if (h != null && silentMode == false)
+                                if (ExportImportStatusChanged != null && silentMode == false)
                                 {
-                                    h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                                 }
                             }
                         }
@@ -644,27 +644,27 @@ namespace DRAVEVIO.PCM.Data
             {
                 deleteTemporaryImportFiles(sourceDir);
 
-                if (h != null && silentMode == false)
+                if (ExportImportStatusChanged != null && silentMode == false)
                 {
-                    h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
+                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY, null, null, null, " "));
                 }
             }
 
             // SAVE PROCESS STATUS
             #region -> finalizing
 
-            if (h != null && silentMode == false)
+            if (ExportImportStatusChanged != null && silentMode == false)
             {
-                h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORTEXPORT_Finalizing"), null, null, null, " "));
+                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORTEXPORT_Finalizing"), null, null, null, " "));
             }
 
             if (isArchive == true)
             {
                 deleteTemporaryImportFiles(sourceDir);
 
-                if (h != null && silentMode == false)
+                if (ExportImportStatusChanged != null && silentMode == false)
                 {
-                    h(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORTEXPORT_Finalizing"), resourceManager.GetString("IMPORT_UPDATEDATABASE"), null, null, " "));
+                    ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(resourceManager.GetString("IMPORTEXPORT_Finalizing"), resourceManager.GetString("IMPORT_UPDATEDATABASE"), null, null, " "));
                 }
             }
             #endregion
@@ -714,14 +714,14 @@ namespace DRAVEVIO.PCM.Data
 
             dataBaseBroker.SetRootPropertyValue(rootObject, "General", "Name", removePrefixFromProjectName(validatedProjectName), targetServer, validatedProjectName);
 
-            if (h != null && silentMode == false)
+            if (ExportImportStatusChanged != null && silentMode == false)
             {
-                h(new ExportImportStatusChangedEventArgs(IMPORTEXPORTREADY, null, null, null, null));
+                ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(IMPORTEXPORTREADY, null, null, null, null));
             }
 
-            if (r != null && silentMode == false)
+            if (ImportProjectPostEvent != null && silentMode == false)
             {
-                foreach (Delegate item in r.GetInvocationList())
+                foreach (Delegate item in ImportProjectPostEvent.GetInvocationList())
                 {
                     try
                     {
@@ -750,9 +750,9 @@ namespace DRAVEVIO.PCM.Data
         public void OpenProject(string server, string projectName, bool pooling)
         {
             // Pre-event
-            if (o != null && silentMode == false)
+            if (OpenProjectPreEvent != null && silentMode == false)
             {
-                foreach (Delegate item in o.GetInvocationList())
+                foreach (Delegate item in OpenProjectPreEvent.GetInvocationList())
                 {
                     try
                     {
@@ -824,9 +824,9 @@ namespace DRAVEVIO.PCM.Data
             }
 
             // Post-event
-            if (p != null && silentMode == false)
+            if (OpenProjectPostEvent != null && silentMode == false)
             {
-                foreach (Delegate item in p.GetInvocationList())
+                foreach (Delegate item in OpenProjectPostEvent.GetInvocationList())
                 {
                     try
                     {

@@ -49,9 +49,9 @@ namespace DRAVEVIO.PCM.Data
 			}
 
 			// CreateObjectPreEvent //
-			if (this.invokeCreateEvents && this.u != null && !silentMode)
+			if (this.invokeCreateEvents && this.CreateObjectPreEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.u.GetInvocationList();
+				Delegate[] delegates = this.CreateObjectPreEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -95,9 +95,9 @@ namespace DRAVEVIO.PCM.Data
 				createObjectCompleted = true;
 
 				// CreateObjectPostEvent //
-				if (this.invokeCreateEvents && this.v != null && !silentMode)
+				if (this.invokeCreateEvents && this.CreateObjectPostEvent != null && !silentMode)
 				{
-					Delegate[] delegates = this.v.GetInvocationList();
+					Delegate[] delegates = this.CreateObjectPostEvent.GetInvocationList();
 					for (int i = 0; i < delegates.Length; i++)
 					{
 						try
@@ -236,9 +236,9 @@ namespace DRAVEVIO.PCM.Data
 				}
 
 				// ObjectInsertedPreEvent //
-				if (this.af != null && !silentMode)
+				if (this.ObjectInsertedPreEvent != null && !silentMode)
 				{
-					Delegate[] delegates = this.af.GetInvocationList();
+					Delegate[] delegates = this.ObjectInsertedPreEvent.GetInvocationList();
 					for (int i = 0; i < delegates.Length; i++)
 					{
 						try
@@ -302,9 +302,9 @@ namespace DRAVEVIO.PCM.Data
 				}
 
 				// ObjectInsertedPostEvent //
-				if (this.ag != null && !silentMode)
+				if (this.ObjectInsertedPostEvent != null && !silentMode)
 				{
-					Delegate[] delegates = this.ag.GetInvocationList();
+					Delegate[] delegates = this.ObjectInsertedPostEvent.GetInvocationList();
 					for (int i = 0; i < delegates.Length; i++)
 					{
 						try
@@ -350,9 +350,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void deleteObjPreEvent(string dsoGuid, DataStructureObjectType dataStructureObjectType, ArrayList structuresCollection, string caption, int objCounter, int objCount)
 		{
-			if (this.aa != null && !silentMode)
+			if (this.ObjectDeletedPreEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.aa.GetInvocationList();
+				Delegate[] delegates = this.ObjectDeletedPreEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -369,9 +369,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void deleteObjPostEvent(string dsoGuid, DataStructureObjectType dataStructureObjectType, int objCounter, int objCount)
 		{
-			if (this.ab != null && !silentMode)
+			if (this.ObjectDeletedPostEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.ab.GetInvocationList();
+				Delegate[] delegates = this.ObjectDeletedPostEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -388,9 +388,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void removedFromStructureEvent(string dsoGuid, DataStructureType dsType, string parentGuid, DataStructureObjectType dsoType, ArrayList dstCollection, string nsoGuid, long objectCounter, long objectCount, string caption, string dsoOwner)
 		{
-			if (this.ah != null && !silentMode)
+			if (this.ObjectRemovedFromStructure != null && !silentMode)
 			{
-				Delegate[] delegates = this.ah.GetInvocationList();
+				Delegate[] delegates = this.ObjectRemovedFromStructure.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -406,9 +406,9 @@ namespace DRAVEVIO.PCM.Data
 		}
 		internal void removedFromStructurePreEvent(string dsoGuid, DataStructureType dsType, string parentGuid, DataStructureObjectType dsoType, ArrayList dstCollection, string nsoGuid, long objectCounter, long objectCount, string caption, string dsoOwner)
 		{
-			if (this.ai != null && !silentMode)
+			if (this.ObjectRemovedFromStructurePreEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.ai.GetInvocationList();
+				Delegate[] delegates = this.ObjectRemovedFromStructurePreEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -425,9 +425,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void copyPreEvent(string sourceGuid, string targetParentGuid, EnumTypes.DataStructureType datastructureType, EnumTypes.DataStructureObjectType dataStructureObjectType, ArrayList structuresCollection, string caption, int objCounter, int objCount, string sourceNsoGuid)
 		{
-			if (this.j != null && !silentMode)
+			if (this.CopyObjectPreEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.j.GetInvocationList();
+				Delegate[] delegates = this.CopyObjectPreEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -444,9 +444,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void copyPostEvent(string sourceGuid, string targetGuid, string targetParentGuid, EnumTypes.DataStructureType datastructureType, EnumTypes.DataStructureObjectType dataStructureObjectType, ArrayList structuresCollection, string caption, int objCounter, int objCount, string sourceNsoGuid, string targetNsoGuid, string targetParentNsoGuid)
 		{
-			if (this.i != null && !silentMode)
+			if (this.CopyObjectPostEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.i.GetInvocationList();
+				Delegate[] delegates = this.CopyObjectPostEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -463,9 +463,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void objectLoadBeginEvent(long objCount)
 		{
-			if (this.k != null && !silentMode)
+			if (this.LoadObjectsBeginEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.k.GetInvocationList();
+				Delegate[] delegates = this.LoadObjectsBeginEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -482,9 +482,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void childObjectMoved(long objectCounter, long objectCount, string caption)
 		{
-			if (this.ae != null && !silentMode)
+			if (this.ChildObjectMovedEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.ae.GetInvocationList();
+				Delegate[] delegates = this.ChildObjectMovedEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -501,9 +501,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void movePreEvent(string dsoGuid, string targetParentGuid, EnumTypes.DataStructureType dataStructureType, string sourceParentGuid, EnumTypes.DataStructureObjectType dsoType, ArrayList dstCollection, string caption, string milestone)
 		{
-			if (this.ac != null && !silentMode)
+			if (this.ObjectMovedPreEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.ac.GetInvocationList();
+				Delegate[] delegates = this.ObjectMovedPreEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try
@@ -520,9 +520,9 @@ namespace DRAVEVIO.PCM.Data
 
 		internal void movePostEvent(string dsoGuid, string targetParentGuid, EnumTypes.DataStructureType dataStructureType, string sourceParentGuid, EnumTypes.DataStructureObjectType dsoType, ArrayList dstCollection, string caption, string milestone)
 		{
-			if (this.ad != null && !silentMode)
+			if (this.ObjectMovedPostEvent != null && !silentMode)
 			{
-				Delegate[] delegates = this.ad.GetInvocationList();
+				Delegate[] delegates = this.ObjectMovedPostEvent.GetInvocationList();
 				for (int i = 0; i < delegates.Length; i++)
 				{
 					try

@@ -117,8 +117,8 @@ namespace DRAVEVIO.PCM.Data
 
         private void deleteTemporaryExportFiles(string targetLocation)
         {
-            if (this.h != null && !silentMode)
-                this.h(new ExportImportStatusChangedEventArgs(this.resourceManager.GetString("IMPORTEXPORT_DeleteTempFiles"), null, null, null, null));
+            if (this.ExportImportStatusChanged != null && !silentMode)
+                this.ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(this.resourceManager.GetString("IMPORTEXPORT_DeleteTempFiles"), null, null, null, null));
 
             String[] tmpTableNameArr;
             String tmpTableName;
@@ -165,9 +165,9 @@ namespace DRAVEVIO.PCM.Data
 
         private void deleteTemporaryImportFiles(string temporaryFileDirectory)
         {
-            if (this.h != null && !silentMode)
+            if (this.ExportImportStatusChanged != null && !silentMode)
             {
-                this.h(new ExportImportStatusChangedEventArgs(this.resourceManager.GetString("IMPORTEXPORT_Finalizing"), null, this.resourceManager.GetString("IMPORTEXPORT_DeleteTempFiles"), null, null));
+                this.ExportImportStatusChanged(new ExportImportStatusChangedEventArgs(this.resourceManager.GetString("IMPORTEXPORT_Finalizing"), null, this.resourceManager.GetString("IMPORTEXPORT_DeleteTempFiles"), null, null));
             }
 
             DirectoryInfo tmpDirectoryInfo = new DirectoryInfo(temporaryFileDirectory);
@@ -443,7 +443,7 @@ namespace DRAVEVIO.PCM.Data
                 DateTime now = DateTime.Now;
                 if (now.Ticks - ticks > this.weakReferenceInterval)
                 {
-                    if (al != null) al();
+                    if (TransactionCommited != null) TransactionCommited();
                     ticks = DateTime.Now.Ticks;
                 }
                 this.eTransactionThreadReady.Set();
@@ -459,16 +459,16 @@ namespace DRAVEVIO.PCM.Data
         {
             if (handler != null)
             {
-                if (al != null)
+                if (TransactionCommited != null)
                 {
-                    var invocationList = al.GetInvocationList();
+                    var invocationList = TransactionCommited.GetInvocationList();
                     foreach (var del in invocationList)
                     {
                         if (del.Equals(handler))
                             return;
                     }
                 }
-                al += handler;
+                TransactionCommited += handler;
             }
         }
 
@@ -506,12 +506,12 @@ namespace DRAVEVIO.PCM.Data
 
         internal void generateErrorMessage(Exception ex)
         {
-            if (this.aj != null)
+            if (this.MessageGenerated != null)
             {
-                this.aj(new MessageEventEventArgs(this.dataServerCaption + ": " + ex.ToString() + ": " + ex.Message, MessageCategory.Debug));
+                this.MessageGenerated(new MessageEventEventArgs(this.dataServerCaption + ": " + ex.ToString() + ": " + ex.Message, MessageCategory.Debug));
                 if (ex.GetType() == typeof(System.Data.SqlClient.SqlException))
                 {
-                    this.aj(new MessageEventEventArgs(this.dataServerCaption + ": " + ex.ToString() + ": " + ex.Message, MessageCategory.Error));
+                    this.MessageGenerated(new MessageEventEventArgs(this.dataServerCaption + ": " + ex.ToString() + ": " + ex.Message, MessageCategory.Error));
                     if (ex.Message.IndexOf("Server does not exist or access denied") > -1)
                     {
                         this.generateErrorEvent(ex);
@@ -519,7 +519,7 @@ namespace DRAVEVIO.PCM.Data
                 }
                 else if (ex.InnerException != null && ex.InnerException.GetType() == typeof(System.Data.SqlClient.SqlException))
                 {
-                    this.aj(new MessageEventEventArgs(this.dataServerCaption + ": " + ex.InnerException.ToString() + ": " + ex.InnerException.Message, MessageCategory.Error));
+                    this.MessageGenerated(new MessageEventEventArgs(this.dataServerCaption + ": " + ex.InnerException.ToString() + ": " + ex.InnerException.Message, MessageCategory.Error));
                     if (ex.Message.IndexOf("Server does not exist or access denied") > -1)
                     {
                         this.generateErrorEvent(ex);
@@ -530,9 +530,9 @@ namespace DRAVEVIO.PCM.Data
 
         internal void generateAndThrowErrorMessage(Exception ex)
         {
-            if (this.aj != null)
+            if (this.MessageGenerated != null)
             {
-                this.aj(new MessageEventEventArgs(this.dataServerCaption + ": " + "Error occurred.", MessageCategory.Error));
+                this.MessageGenerated(new MessageEventEventArgs(this.dataServerCaption + ": " + "Error occurred.", MessageCategory.Error));
                 this.recursiveInnerExceptionChecker(ex);
             }
             throw ex;
@@ -540,7 +540,7 @@ namespace DRAVEVIO.PCM.Data
 
         internal void recursiveInnerExceptionChecker(Exception ex)
         {
-            this.aj(new MessageEventEventArgs(ex.Message, MessageCategory.Error));
+            this.MessageGenerated(new MessageEventEventArgs(ex.Message, MessageCategory.Error));
             if (ex.InnerException != null)
             {
                 this.recursiveInnerExceptionChecker(ex.InnerException);
@@ -553,17 +553,17 @@ namespace DRAVEVIO.PCM.Data
 
         internal void generateGeneralMessage(string message, MessageCategory messageCategory)
         {
-            if (this.aj != null)
+            if (this.MessageGenerated != null)
             {
-                this.aj(new MessageEventEventArgs(message, messageCategory));
+                this.MessageGenerated(new MessageEventEventArgs(message, messageCategory));
             }
         }
 
         internal void generateGeneralMEssage(string message, string location, MessageCategory messageCategory)
         {
-            if (this.aj != null)
+            if (this.MessageGenerated != null)
             {
-                this.aj(new MessageEventEventArgs(message, messageCategory));
+                this.MessageGenerated(new MessageEventEventArgs(message, messageCategory));
             }
         }
 
@@ -573,9 +573,9 @@ namespace DRAVEVIO.PCM.Data
         /// <param name="ex">The Exception that we want to publish</param>
         internal void generateErrorEvent(Exception ex)
         {
-            if (this.ak != null)
+            if (this.ExceptionGenerated != null)
             {
-                this.ak(new ExceptionGeneratedEventArgs(ex));
+                this.ExceptionGenerated(new ExceptionGeneratedEventArgs(ex));
             }
         }
 
@@ -759,7 +759,7 @@ namespace DRAVEVIO.PCM.Data
 
         internal void PropertyTableRemoteNotifier(PropertyTable pt)
         {
-            if (this.f != null && !this.silentMode)
+            if (this.NotifyRemoteListeners_PropertyTableUpdated != null && !this.silentMode)
             {
                 //Each pt only need to send a single PT message regardless of the changes made. 
                 lock (this.commandPool.SyncRoot)
@@ -772,7 +772,7 @@ namespace DRAVEVIO.PCM.Data
                     }
                 }
 
-                Delegate[] eventHandlers = f.GetInvocationList();
+                Delegate[] eventHandlers = NotifyRemoteListeners_PropertyTableUpdated.GetInvocationList();
 
                 for (int counter = 0; counter < eventHandlers.Length; counter++)
                 {
@@ -790,9 +790,9 @@ namespace DRAVEVIO.PCM.Data
 
         internal void CaptionRemoteNotifier(PropertyTable pt)
         {
-            if (this.f != null && !this.silentMode)
+            if (this.NotifyRemoteListeners_PropertyTableUpdated != null && !this.silentMode)
             {
-                Delegate[] eventHandlers = f.GetInvocationList();
+                Delegate[] eventHandlers = NotifyRemoteListeners_PropertyTableUpdated.GetInvocationList();
 
                 for (int counter = 0; counter < eventHandlers.Length; counter++)
                 {
@@ -810,9 +810,9 @@ namespace DRAVEVIO.PCM.Data
 
         internal void DataBaseBroker_NotifyMileStoneListeners(string[] mileStones)
         {
-            if (this.g != null && !this.silentMode)
+            if (this.MileStoneEvent != null && !this.silentMode)
             {
-                Delegate[] eventHandlers = g.GetInvocationList();
+                Delegate[] eventHandlers = MileStoneEvent.GetInvocationList();
                 for (int counter = 0; counter < eventHandlers.Length; counter++)
                 {
                     try

@@ -51,9 +51,9 @@ namespace DRAVEVIO.PCM.Data
             }
 
 
-            if (m != null && !silentMode)
+            if (ProjectRenamedPreEvent != null && !silentMode)
             {
-                foreach (System.Delegate del in m.GetInvocationList())
+                foreach (System.Delegate del in ProjectRenamedPreEvent.GetInvocationList())
                 {
                     try
                     {
@@ -79,9 +79,9 @@ namespace DRAVEVIO.PCM.Data
                 throw ex;
             }
 
-            if (n != null && !silentMode)
+            if (ProjectRenamedPostEvent != null && !silentMode)
             {
-                foreach (Delegate del in n.GetInvocationList())
+                foreach (Delegate del in ProjectRenamedPostEvent.GetInvocationList())
                 {
                     try
                     {
@@ -159,9 +159,9 @@ namespace DRAVEVIO.PCM.Data
 
             if (newObject != null)
             {
-                if (u != null && !silentMode)
+                if (CreateObjectPreEvent != null && !silentMode)
                 {
-                    foreach (System.Delegate del in u.GetInvocationList())
+                    foreach (System.Delegate del in CreateObjectPreEvent.GetInvocationList())
                     {
                         try
                         {
@@ -179,9 +179,9 @@ namespace DRAVEVIO.PCM.Data
                     }
                 }
 
-                if (v != null && !silentMode)
+                if (CreateObjectPostEvent != null && !silentMode)
                 {
-					foreach (System.Delegate del in v.GetInvocationList())
+					foreach (System.Delegate del in CreateObjectPostEvent.GetInvocationList())
                     {
 						try
                         {
@@ -271,9 +271,9 @@ namespace DRAVEVIO.PCM.Data
                             {
                                 removeObject.RemoveFromStructure_EH(removeStructure);
 
-                                if (ah != null && !silentMode)
+                                if (ObjectRemovedFromStructure != null && !silentMode)
                                 {
-                                    foreach (System.Delegate del in ah.GetInvocationList())
+                                    foreach (System.Delegate del in ObjectRemovedFromStructure.GetInvocationList())
                                     {
                                         try
                                         {
@@ -300,9 +300,9 @@ namespace DRAVEVIO.PCM.Data
                             }
                             else
                             {
-                                if (aa != null && !silentMode)
+                                if (ObjectDeletedPreEvent != null && !silentMode)
                                 {
-                                    foreach (System.Delegate del in aa.GetInvocationList())
+                                    foreach (System.Delegate del in ObjectDeletedPreEvent.GetInvocationList())
                                     {
                                         try
                                         {
@@ -342,9 +342,9 @@ namespace DRAVEVIO.PCM.Data
                                 removeObject.Dispose();
                                 objects.Remove(removeObject.GuidValue);
 
-                                if (ab != null && !silentMode)
+                                if (ObjectDeletedPostEvent != null && !silentMode)
                                 {
-									foreach (System.Delegate del in ab.GetInvocationList())
+									foreach (System.Delegate del in ObjectDeletedPostEvent.GetInvocationList())
                                     {
 										try
                                         {
@@ -396,9 +396,9 @@ namespace DRAVEVIO.PCM.Data
                                 {
                                     removeObject.RemoveFromStructure_EH(removeStructure);
 
-                                    if (ah != null && !silentMode)
+                                    if (ObjectRemovedFromStructure != null && !silentMode)
                                     {
-                                        foreach (System.Delegate del in ah.GetInvocationList())
+                                        foreach (System.Delegate del in ObjectRemovedFromStructure.GetInvocationList())
                                         {
                                             try
                                             {
@@ -426,9 +426,9 @@ namespace DRAVEVIO.PCM.Data
                                 }
                                 else if (removeObject.DataStructureTypeCollection.Count == 1)
                                 {
-                                    if (aa != null && !silentMode)
+                                    if (ObjectDeletedPreEvent != null && !silentMode)
                                     {
-                                        foreach (System.Delegate del in aa.GetInvocationList())
+                                        foreach (System.Delegate del in ObjectDeletedPreEvent.GetInvocationList())
                                         {
                                             try
                                             {
@@ -469,9 +469,9 @@ namespace DRAVEVIO.PCM.Data
 
                                     objects.Remove(removeObject.GuidValue);
 
-                                    if (ab != null && !silentMode)
+                                    if (ObjectDeletedPostEvent != null && !silentMode)
                                     {
-                                        foreach (System.Delegate del in ab.GetInvocationList())
+                                        foreach (System.Delegate del in ObjectDeletedPostEvent.GetInvocationList())
                                         {
                                             try
                                             {
@@ -504,9 +504,9 @@ namespace DRAVEVIO.PCM.Data
 
                                 if (removeObject.DataStructureTypeCollection.Count < 2)
                                 {
-                                    if (aa != null && !silentMode)
+                                    if (ObjectDeletedPreEvent != null && !silentMode)
                                     {
-                                        foreach (System.Delegate del in aa.GetInvocationList())
+                                        foreach (System.Delegate del in ObjectDeletedPreEvent.GetInvocationList())
                                         {
                                             try
                                             {
@@ -549,9 +549,9 @@ namespace DRAVEVIO.PCM.Data
                                     removeObject.Dispose();
                                     objects.Remove(dsoGuid);
 
-                                    if (ab != null && !silentMode)
+                                    if (ObjectDeletedPostEvent != null && !silentMode)
                                     {
-                                        foreach (System.Delegate del in ab.GetInvocationList())
+                                        foreach (System.Delegate del in ObjectDeletedPostEvent.GetInvocationList())
                                         {
                                             try
                                             {
@@ -575,9 +575,9 @@ namespace DRAVEVIO.PCM.Data
                                 {
                                     removeObject.RemoveFromStructure_EH(removeStructure);
 
-                                    if (ah != null && !silentMode)
+                                    if (ObjectRemovedFromStructure != null && !silentMode)
                                     {
-                                        foreach (System.Delegate del in ah.GetInvocationList())
+                                        foreach (System.Delegate del in ObjectRemovedFromStructure.GetInvocationList())
                                         {
                                             try
                                             {
@@ -684,9 +684,9 @@ namespace DRAVEVIO.PCM.Data
                     parentObject = rootObject;
                 }
 
-                if (j != null && !silentMode)
+                if (CopyObjectPreEvent != null && !silentMode)
                 {
-                    foreach (System.Delegate del in j.GetInvocationList())
+                    foreach (System.Delegate del in CopyObjectPreEvent.GetInvocationList())
                     {
                         try
                         {
@@ -709,9 +709,9 @@ namespace DRAVEVIO.PCM.Data
                         }
                     }
                 }
-                if (i != null && !silentMode)
+                if (CopyObjectPostEvent != null && !silentMode)
                 {
-                    foreach (System.Delegate del in i.GetInvocationList())
+                    foreach (System.Delegate del in CopyObjectPostEvent.GetInvocationList())
                     {
                         try
                         {

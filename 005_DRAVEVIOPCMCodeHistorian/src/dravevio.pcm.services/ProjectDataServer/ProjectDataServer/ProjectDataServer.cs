@@ -191,9 +191,9 @@ namespace DRAVEVIO.PCM.Data
                     }
                     
                     // If there is an objectInsertedPreEvent defined we call that first
-                    if ((this.af != null) && !this.silentMode)
+                    if ((this.ObjectInsertedPreEvent != null) && !this.silentMode)
                     {
-                        Delegate[] delArray = this.af.GetInvocationList();
+                        Delegate[] delArray = this.ObjectInsertedPreEvent.GetInvocationList();
                         for (int index = 0; index < delArray.Length; index++)
                         {
                             try
@@ -237,9 +237,9 @@ namespace DRAVEVIO.PCM.Data
                     childObject.RelationShipsLoaded = true;
 
                     // When the object has been inserted, we release all events
-                    if ((this.ag != null) && !this.silentMode)
+                    if ((this.ObjectInsertedPostEvent != null) && !this.silentMode)
                     {
-                        Delegate[] delArray = this.ag.GetInvocationList();					
+                        Delegate[] delArray = this.ObjectInsertedPostEvent.GetInvocationList();					
                         for (int index = 0; index < delArray.Length; index++)
                         {
                             try
@@ -398,7 +398,7 @@ namespace DRAVEVIO.PCM.Data
                 this.eTransactionThreadReady.WaitOne(20000, true);
             }
 
-            al = null;
+            TransactionCommited = null;
             
             this.eStopTransactionThread.Set();
         }

@@ -69,9 +69,9 @@ namespace DRAVEVIO.PCM.Data
 
             #region Event
 
-            if (s != null && !silentMode)
+            if (CreateProjectPreEvent != null && !silentMode)
             {
-                Delegate[] l = s.GetInvocationList();
+                Delegate[] l = CreateProjectPreEvent.GetInvocationList();
                 for (int i = 0; i < l.Length; i++)
                 {                                            
                     try
@@ -93,9 +93,9 @@ namespace DRAVEVIO.PCM.Data
 
             if (this.SupportedStructures.Count == 0)
             {
-                if (aj != null)
+                if (MessageGenerated != null)
                 {
-                    aj.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + this.resourceManager.GetString("MESSAGE_EXCEPTION_NoSupportedStructuresFoundException"), MessageCategory.Fatal));
+                    MessageGenerated.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + this.resourceManager.GetString("MESSAGE_EXCEPTION_NoSupportedStructuresFoundException"), MessageCategory.Fatal));
                 }
                 else
                 {
@@ -110,9 +110,9 @@ namespace DRAVEVIO.PCM.Data
             }
             catch (SqlException e)
             {
-                if (aj != null)
+                if (MessageGenerated != null)
                 {
-                    aj.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
+                    MessageGenerated.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
                 }
                 else if (e.Number != 5170)
                 {
@@ -136,9 +136,9 @@ namespace DRAVEVIO.PCM.Data
             }
             catch (Exception e)
             {
-                if (aj != null)
+                if (MessageGenerated != null)
                 {
-                    aj.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
+                    MessageGenerated.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
                 }
                 else
                 {
@@ -202,9 +202,9 @@ namespace DRAVEVIO.PCM.Data
                 }
                 catch (Exception e1) 
                 {
-                    if (aj != null)
+                    if (MessageGenerated != null)
                     {
-                        aj.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e1.ToString() + ": " + e1.Message, MessageCategory.Fatal));
+                        MessageGenerated.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e1.ToString() + ": " + e1.Message, MessageCategory.Fatal));
 
                         throw e1;	
                     }
@@ -214,9 +214,9 @@ namespace DRAVEVIO.PCM.Data
                     }                    
                 }
 
-                if (aj != null)
+                if (MessageGenerated != null)
                 {
-                    aj.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
+                    MessageGenerated.Invoke(new MessageEventEventArgs(this.dataServerCaption + ": " + e.ToString() + ": " + e.Message, MessageCategory.Fatal));
                 }
                 else
                 {
@@ -228,9 +228,9 @@ namespace DRAVEVIO.PCM.Data
 
             #region Event
 
-            if (t != null && !silentMode)
+            if (CreateProjectPostEvent != null && !silentMode)
             {
-                Delegate[] l = t.GetInvocationList();
+                Delegate[] l = CreateProjectPostEvent.GetInvocationList();
                 for (int i = 0; i < l.Length; i++)
                 {
                     try
@@ -273,9 +273,9 @@ namespace DRAVEVIO.PCM.Data
             }
             catch (Exception e) 
             {
-                if (aj != null)
+                if (MessageGenerated != null)
                 {
-                    aj.Invoke(new MessageEventEventArgs(this.resourceManager.GetString("EXCEPTION_DeleteFailed") + ": " + e.Message, MessageCategory.Fatal));
+                    MessageGenerated.Invoke(new MessageEventEventArgs(this.resourceManager.GetString("EXCEPTION_DeleteFailed") + ": " + e.Message, MessageCategory.Fatal));
                 }
                 else 
                 {
@@ -300,9 +300,9 @@ namespace DRAVEVIO.PCM.Data
 
             #region Event
 
-            if (h != null && !silentMode)
+            if (ExportImportStatusChanged != null && !silentMode)
             {
-                h.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_Prepare")));
+                ExportImportStatusChanged.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_Prepare")));
             }
 
             #endregion Event
@@ -319,9 +319,9 @@ namespace DRAVEVIO.PCM.Data
 
                 #region Event
 
-                if (h != null && !silentMode)
+                if (ExportImportStatusChanged != null && !silentMode)
                 {
-                    h.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_Prepare"), null, resourceManager.GetString("IMPORTEXPORT_GatherInfo")));
+                    ExportImportStatusChanged.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_Prepare"), null, resourceManager.GetString("IMPORTEXPORT_GatherInfo")));
                 }
                 #endregion Event
 
@@ -336,9 +336,9 @@ namespace DRAVEVIO.PCM.Data
                 {
                     #region Event
 
-                    if (h != null && !silentMode)
+                    if (ExportImportStatusChanged != null && !silentMode)
                     {
-                        h.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_BCPExecute"), null, resourceManager.GetString("IMPORTEXPORT_CopyingDatabase")));
+                        ExportImportStatusChanged.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_BCPExecute"), null, resourceManager.GetString("IMPORTEXPORT_CopyingDatabase")));
                     }
 
                     #endregion Event
@@ -376,9 +376,9 @@ namespace DRAVEVIO.PCM.Data
                 {
                     #region Event
 
-                    if (h != null && !silentMode)
+                    if (ExportImportStatusChanged != null && !silentMode)
                     {
-                        h.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_BCPExecute"), null, resourceManager.GetString("IMPORTEXPORT_Analyzing")));
+                        ExportImportStatusChanged.Invoke(new ExportImportStatusChangedEventArgs(resourceManager.GetString("EXPORT_General_BCPExecute"), null, resourceManager.GetString("IMPORTEXPORT_Analyzing")));
                     }
 
                     #endregion Event
@@ -412,9 +412,9 @@ namespace DRAVEVIO.PCM.Data
 
                     #region Event
 
-                    if (h != null && !silentMode)
+                    if (ExportImportStatusChanged != null && !silentMode)
                     {
-                        h.Invoke(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY));
+                        ExportImportStatusChanged.Invoke(new ExportImportStatusChangedEventArgs(IMPORTEXPORTCANCELREADY));
                     }
 
                     #endregion Event
