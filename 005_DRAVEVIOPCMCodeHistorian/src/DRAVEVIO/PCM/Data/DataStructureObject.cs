@@ -221,7 +221,6 @@ namespace DRAVEVIO.PCM.Data
             ProjectDataServer = projectDataServer;
             silentMode = projectDataServer.SilentMode;
 
-            //Github issue #407.
             transactionCommitedHandler = new ProjectDataServer.CommitTransactionEventHandler(projectDataServer_transactionCommited);
             projectDataServer.TransactionCommited += transactionCommitedHandler;
 
@@ -1192,7 +1191,6 @@ namespace DRAVEVIO.PCM.Data
             }
         }
 
-        // Github issue #407
         // To avoid possibility of a memory leak when disposing, the dso has to unsubscribe from the ProjectDataServer's
         // transactionCommited event.
         private void projectDataServer_transactionCommited()
@@ -1216,7 +1214,6 @@ namespace DRAVEVIO.PCM.Data
                         }
                     }
 
-                    //Github issue #407
                     (this.ProjectDataServer as ProjectDataServer).TransactionCommited -= this.transactionCommitedHandler;
 
                 }
@@ -1824,7 +1821,6 @@ namespace DRAVEVIO.PCM.Data
             {
                 if (this.HasProperty(ps.Name, targetTableName))
                 {
-                    //Github issue #281
                     if (!IsInternalProperty(ps.Name))
                         this.SetPropertyValue(ps.Name, targetTableName, sourceTable[ps.Name]);
                 }
@@ -2860,7 +2856,6 @@ namespace DRAVEVIO.PCM.Data
             // Associate the table with this DataStructureObject instance
             propertyTable.setOwner(this);
             
-            //Github issue #407.
             //Added the ability to dispose the subscribed event (ProjectDataServer.CommitTransactionEventHandler transactionCommited) 
             //when DataStructureObject instance is disposed in order to avoid memory leaks in long running jobs. 
             if (this.transactionCommitedHandler == null)
@@ -3043,7 +3038,6 @@ namespace DRAVEVIO.PCM.Data
                         }
                     }
                 }
-                // Github issue #407
                 (this.ProjectDataServer as ProjectDataServer).TransactionCommited -= this.transactionCommitedHandler;
 
                 if (this.PropertyTableResurrected != null)
