@@ -101,24 +101,24 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>Number of channels described in the config file.</returns>
         public int	GetNumberOfChannels()
 		{
-			string s = (string)fCfgData[1];
+			string s = (string)fCfgData[ComtradeConstants.CFG_OFFSET_ROW_NumberAndTypeOfChannels];
 			string[] sa = s.Split(new char[] {','});			
-			int numberOfChannels = Convert.ToInt32(sa[0]);
+			int numberOfChannels = Convert.ToInt32(sa[ComtradeConstants.CFG_OFFSET_COL_NumberOfChannels]);
 			return numberOfChannels;
 		}
 
         public int	GetNumberOfAnalogueChannels()
 		{
-			string s = (string)fCfgData[1];
+			string s = (string)fCfgData[ComtradeConstants.CFG_OFFSET_ROW_NumberAndTypeOfChannels];
 			string[] sa = s.Split(new char[] {','});			
-			string numberOfAnalogueChannels = sa[1];
+			string numberOfAnalogueChannels = sa[ComtradeConstants.CFG_OFFSET_COL_NumberOfAnalogueChannels];
             numberOfAnalogueChannels = numberOfAnalogueChannels.Remove(numberOfAnalogueChannels.Length-1,1);
 			int i = Convert.ToInt32(numberOfAnalogueChannels);
 			return i;
 		}
         public int	GetNumberOfBinaryChannels()
 		{
-            string s = GetConfigData(1, 2);
+            string s = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_NumberAndTypeOfChannels, ComtradeConstants.CFG_OFFSET_COL_NumberOfBinaryChannels);
             s = s.Remove(s.Length - 1,1);
 			int numberOfChannels = Convert.ToInt32(s);
 			return numberOfChannels;
@@ -130,7 +130,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>Number of sample rates described in the config file.</returns>
         public int	GetNumberOfSampeRates()
 		{
-            string s = GetConfigData(3 + GetNumberOfChannels(), 0);            
+            string s = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_NumberOfSampleRates + GetNumberOfChannels(), ComtradeConstants.CFG_OFFSET_COL_NumberOfSampleRates);            
 			int numberOfSampeRates = Convert.ToInt32(s);
 			return numberOfSampeRates;
 		}
@@ -164,7 +164,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>Station Name from comtrade config file.</returns>
         public string GetStationName()
 		{
-			string s = GetConfigData(0,0);
+			string s = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_StationNameIdAndRevYear, ComtradeConstants.CFG_OFFSET_COL_StationName);
 			return s;
 		}
 		
@@ -174,7 +174,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>Recording Device ID from comtrade config file.</returns>
         public string GetRecordingDeviceID()
 		{
-			string s = GetConfigData(0,1);
+			string s = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_StationNameIdAndRevYear, ComtradeConstants.CFG_OFFSET_COL_RecordingDeviceID);
 			return s;
 		}
 
@@ -184,7 +184,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>Revision year from comtrade config file.</returns>
         public int GetComtradeRevisionYear()
 		{
-			string s = GetConfigData(0,2);			
+			string s = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_StationNameIdAndRevYear, ComtradeConstants.CFG_OFFSET_COL_ComtradeRevisionYear);			
 			if (s == null || s.Length == 0) 
 				s = "1991";
 			int i = Convert.ToInt32(s);
@@ -197,18 +197,18 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>date time of first data value from comtrade config file.</returns>
         public DateTime GetDateTimeOfFirstDataValue()
 		{
-            int ri = 4 + GetNumberOfChannels() + GetNumberOfSampeRates();
-			string s = GetConfigData(ri,0);	
-            s = s + "," + GetConfigData(ri, 1);
+            int ri = ComtradeConstants.CFG_OFFSET_ROW_DateTimeOfFirstDataValue + GetNumberOfChannels() + GetNumberOfSampeRates();
+			string s = GetConfigData(ri, ComtradeConstants.CFG_OFFSET_COL_DateOfFirstDataValue);	
+            s = s + "," + GetConfigData(ri, ComtradeConstants.CFG_OFFSET_COL_TimeOfFirstDataValue);
 			DateTime dt = ConvertComtradeDateTime(s);
 			return dt;
 		}
 
 		public DateTime GetDateTimeOfTriggerPoint()
 		{
-			int ri = 5 + GetNumberOfChannels() + GetNumberOfSampeRates();
-			string s = GetConfigData(ri,0);	
-			s = s + "," + GetConfigData(ri,1);
+			int ri = ComtradeConstants.CFG_OFFSET_ROW_DateTimeOfTriggerPoint + GetNumberOfChannels() + GetNumberOfSampeRates();
+			string s = GetConfigData(ri, ComtradeConstants.CFG_OFFSET_COL_DateOfTriggerPoint);	
+			s = s + "," + GetConfigData(ri, ComtradeConstants.CFG_OFFSET_COL_TimeOfTriggerPoint);
 			DateTime dt = ConvertComtradeDateTime(s);
 			return dt;
 		}
@@ -219,7 +219,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>system frequency value from comtrade config file.</returns>
         public double GetSystemFrequency()
 		{
-			string s = GetConfigData(2 + GetNumberOfChannels(),0);		
+			string s = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_SystemFrequency + GetNumberOfChannels(), ComtradeConstants.CFG_OFFSET_COL_SystemFrequency);		
 			return Convert.ToDouble(CheckDecimal(s));
 		}
 
@@ -351,7 +351,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		/// <returns>File encoding.</returns>
 		private DatFileEncoding GetDataFileEncoding()
 		{
-            int ri = 6 + GetNumberOfChannels()+ GetNumberOfSampeRates();
+            int ri = ComtradeConstants.CFG_OFFSET_ROW_DatDataEncoding + GetNumberOfChannels()+ GetNumberOfSampeRates();
 			string de = (string)fCfgData[ri];
 			if (de.ToUpper() == DatFileEncoding.Binary.ToString().ToUpper())
 				return DatFileEncoding.Binary;
@@ -509,7 +509,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 		{
 			ArrayList analogueChannelData = new ArrayList();
 			int numberOfAChannels = GetNumberOfAnalogueChannels();
-			int firstReadIndex = 2;							// Analog channel info starts on the third row = 2			
+			int firstReadIndex = ComtradeConstants.CFG_OFFSET_ROW_ChannelInfo;							// Analog channel info starts on the third row = 2			
 			int lastReadIndex = firstReadIndex + numberOfAChannels;		
 			ArrayList channelData;
 
@@ -530,7 +530,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 			ArrayList binaryChannelData = new ArrayList();
 			int numberOfAChannels = GetNumberOfAnalogueChannels();
 			int numberOfBChannels = GetNumberOfBinaryChannels();
-			int firstReadIndex = 2 + numberOfAChannels;						// binary channel info starts just after the analogue channels
+			int firstReadIndex = ComtradeConstants.CFG_OFFSET_ROW_ChannelInfo + numberOfAChannels;						// binary channel info starts just after the analogue channels
 			int lastReadIndex = firstReadIndex + numberOfBChannels;		
 			ArrayList channelData;
 
@@ -568,8 +568,8 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 
 		public void GetSampleRateInfo(int rateNumber, ref double sampleRate, ref long lastSampleNumber)
 		{
-			string srStr = GetConfigData(4 + GetNumberOfChannels() + (rateNumber - 1), 0);
-			string lssStr = GetConfigData(4 + GetNumberOfChannels() + (rateNumber - 1), 1);
+			string srStr = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_SampleRateInfo + GetNumberOfChannels() + (rateNumber - 1), ComtradeConstants.CFG_OFFSET_COL_SampleRate);
+			string lssStr = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_SampleRateInfo + GetNumberOfChannels() + (rateNumber - 1), ComtradeConstants.CFG_OFFSET_COL_LastSampleNumber);
 			sampleRate = Convert.ToDouble(CheckDecimal(srStr));
 			lastSampleNumber = Convert.ToInt32(lssStr);
 		}
@@ -600,7 +600,7 @@ namespace DRAVEVIO.PCM.Common.CR.DataProvider
 				return 1.0;
 			else
 			{
-				string tmStr = GetConfigData(7 + GetNumberOfChannels() + GetNumberOfSampeRates(),0);
+				string tmStr = GetConfigData(ComtradeConstants.CFG_OFFSET_ROW_Multiplier + GetNumberOfChannels() + GetNumberOfSampeRates(), ComtradeConstants.CFG_OFFSET_COL_Multiplier);
 				return Convert.ToDouble(CheckDecimal(tmStr));
 			}
 		}
