@@ -61,8 +61,8 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
             string msg11 = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_8");
             string msg17 = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_9");
 
-            string CityWideFeederNumber = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_10");
-            string BayNumber = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_11");
+            string msgStatNrmlBLeftOut = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_10");
+            string msgStatNrmlBMoved = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_11");
 
             string msg19 = GetStringFromResourceFile("CIDGenerate_CIDGenerate_MS_IM_12");
 
@@ -890,7 +890,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                                     string msg24 = string.Empty;
                                     if (countOne > 0)
                                     {
-                                        msg24 = CityWideFeederNumber + FolderPathString + msg11;
+                                        msg24 = msgStatNrmlBLeftOut + FolderPathString + msg11;
                                         MessageBox.Show(msg24, titleInfo, MessageBoxButtons.OK,
                                                         MessageBoxIcon.Information);
 
@@ -902,7 +902,7 @@ namespace DRAVEVIO.SCLTool.CIDGenerate
                                     }
                                     else
                                     {
-                                        MessageBox.Show(BayNumber, titleInfo, MessageBoxButtons.OK,
+                                        MessageBox.Show(msgStatNrmlBMoved, titleInfo, MessageBoxButtons.OK,
                                                         MessageBoxIcon.Information);
 
                                     }
