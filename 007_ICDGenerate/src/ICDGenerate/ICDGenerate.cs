@@ -1756,25 +1756,23 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     string FileName = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_ES_22");
                     throw new Exception(FileName);
                 }
-                string EmissingWarningText = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_1");
-                string Protection = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_27");
-                string PrimarySwitchStatus = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_2");
-                string SwitchingObjectsMissing = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_3");
-                string InvalidProtection = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_4");
-                string IEDStatus = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_5");
-                string IRIG_BStatus = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_6");
-                string Measurement = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_7");
-                string MeasurandList = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_8");
-                string ProtectionStatus = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_9");
-                string ProtectionStatusChannels = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_10");
-                string PrimarySwitchGeneralStatus = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_11");
-                string GeneralStatusInformation = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_28");
+                string msgStatNrmlAExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_1");
+                string titleInfo = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_27");
+                string msgMeasFltExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_3");
+                string msgStatIedAExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_4");
+                string msgStatIedBExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_5");
+                string msgStatNrmlBLeftOut = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_7");
+                string msgStatNrmlAMoved = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_8");
+                string msgDataSetExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_9");
+                string excessStatNrmlFile = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_10");
+                string msgStatNrmlBMoved = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_11");
+                string msgStatNrmlALeftOut = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_IM_28");
                 string AutoINS = string.Empty;
                 int Size1 = 0, Size2 = 0;
 
                 TempXmlDoc = LoadDocument(FolderPathString + "/ApplicationFolders/61850 XML File Pool/Data Set.xml");
-                XmlDocument protectionNrmlAmms = new XmlDocument();
-                XmlDocument protectionNrmlBuuu = new XmlDocument();
+                XmlDocument statNrmlADoc = new XmlDocument();
+                XmlDocument statNrmlBDoc = new XmlDocument();
                 XmlDocument DatasetResidual = new XmlDocument();
                 DatasetResidual = CreatXmlDocument();
                 XmlHelper.CreateNode(ref DatasetResidual, "DataSet", "/SCL", "name", "DatasetResidual");
@@ -1785,13 +1783,13 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                 try
                 {
                     ProtectionNodesNrmlAll = XmlHelper.GetDocumentNodes(ref TempXmlDoc, Protectionpath);
-                    protectionNrmlAmms = CreatXmlDocument();
-                    XmlHelper.CreateNode(ref protectionNrmlAmms, "DataSet", "/SCL", "name", "TempDataset");
+                    statNrmlADoc = CreatXmlDocument();
+                    XmlHelper.CreateNode(ref statNrmlADoc, "DataSet", "/SCL", "name", "TempDataset");
                     if (ProtectionNodesNrmlAll.Count > 0)
                     {
                         XmlHelper.CreatePrependNode(ref this.SCLXMLDOC, "DataSet", "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0", "name", "StatNrmlA", "desc", "Protection Events");
                         XmlHelper.AppendNode(ref this.SCLXMLDOC, ref ProtectionNodesNrmlAll, "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatNrmlA']");
-                        XmlHelper.AppendNode(ref protectionNrmlAmms, ref ProtectionNodesNrmlAll, "/SCL/DataSet[@name='TempDataset']");
+                        XmlHelper.AppendNode(ref statNrmlADoc, ref ProtectionNodesNrmlAll, "/SCL/DataSet[@name='TempDataset']");
                         AutoINS = AutoINS + "StatNrmlA,";
                         for (int nodeCount = 0; nodeCount < ProtectionNodesNrmlAll.Count; nodeCount++)
                         {
@@ -1817,16 +1815,16 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                         {
                             if (Size1 > 0)
                             {
-                                MessageBox.Show(EmissingWarningText, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                MessageBox.Show(msgStatNrmlAExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                 string removeNodes = "/SCL/DataSet[@name='TempDataset']/FCDA";
-                                XmlNodeList removeNodeList = XmlHelper.GetDocumentNodes(ref protectionNrmlAmms, removeNodes);
+                                XmlNodeList removeNodeList = XmlHelper.GetDocumentNodes(ref statNrmlADoc, removeNodes);
                                 for (int PSCounter = ProtectionNodesNrmlAll.Count - Size1 - 1; PSCounter >= 0; PSCounter--)
                                 {
                                     removeNodeList[PSCounter].ParentNode.RemoveChild(removeNodeList[PSCounter]);
                                 }
                             }
                             string CheckPath = "/SCL/DataSet[@name='TempDataset']/FCDA";
-                            XmlNodeList dsProtectionNodes = XmlHelper.GetDocumentNodes(ref protectionNrmlAmms, CheckPath);
+                            XmlNodeList dsProtectionNodes = XmlHelper.GetDocumentNodes(ref statNrmlADoc, CheckPath);
                         }                       
                     }
                 }
@@ -1837,8 +1835,8 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                 }
                 Protectionpath = "/SCL/DataSet[@name='StatNrmlB']/FCDA[" + TempLnNodes.ToString();
                 ProtectionNodesNrmlBFinalized = XmlHelper.GetDocumentNodes(ref TempXmlDoc, Protectionpath);
-                protectionNrmlBuuu = CreatXmlDocument();
-                XmlHelper.CreateNode(ref protectionNrmlBuuu, "DataSet", "/SCL", "name", "TempDataset");
+                statNrmlBDoc = CreatXmlDocument();
+                XmlHelper.CreateNode(ref statNrmlBDoc, "DataSet", "/SCL", "name", "TempDataset");
                 if ((Size1 > 0 || ProtectionNodesNrmlBFinalized.Count > 0))
                 {
                     XmlHelper.CreatePrependNode(ref this.SCLXMLDOC, "DataSet", "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0", "name", "StatNrmlB", "desc", "Protection Events");
@@ -1846,7 +1844,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                 if (ProtectionNodesNrmlBFinalized.Count > 0)
                 {
                     XmlHelper.AppendNode(ref this.SCLXMLDOC, ref ProtectionNodesNrmlBFinalized, "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD0']/LN0/DataSet[@name='StatNrmlB']");
-                    XmlHelper.AppendNode(ref protectionNrmlBuuu, ref ProtectionNodesNrmlBFinalized, "/SCL/DataSet[@name='TempDataset']");
+                    XmlHelper.AppendNode(ref statNrmlBDoc, ref ProtectionNodesNrmlBFinalized, "/SCL/DataSet[@name='TempDataset']");
                     AutoINS = AutoINS + "StatNrmlB,";
                     for (int nodeCount = 0; nodeCount < ProtectionNodesNrmlBFinalized.Count; nodeCount++)
                     {
@@ -1873,18 +1871,18 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     {
                         if (Size2 > 0)
                         {
-                            string ProtectionStatusNrmlBnames = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_EM_29");
-                            MessageBox.Show(ProtectionStatusNrmlBnames,Protection,MessageBoxButtons.OK,MessageBoxIcon.Information);
+                            string msgStatNrmlBExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_EM_29");
+                            MessageBox.Show(msgStatNrmlBExceeds,titleInfo,MessageBoxButtons.OK,MessageBoxIcon.Information);
 
                             string removeNodes = "/SCL/DataSet[@name='TempDataset']/FCDA";
-                            XmlNodeList removeNodeList = XmlHelper.GetDocumentNodes(ref protectionNrmlBuuu, removeNodes);
+                            XmlNodeList removeNodeList = XmlHelper.GetDocumentNodes(ref statNrmlBDoc, removeNodes);
                             for (int PSCounter = ProtectionNodesNrmlBFinalized.Count - Size2 - 1; PSCounter >= 0; PSCounter--)
                             {
                                 removeNodeList[PSCounter].ParentNode.RemoveChild(removeNodeList[PSCounter]);
                             }
                         }
                         string CheckPath = "/SCL/DataSet[@name='TempDataset']/FCDA";
-                        XmlNodeList dsProtectionNodes = XmlHelper.GetDocumentNodes(ref protectionNrmlBuuu, CheckPath);
+                        XmlNodeList dsProtectionNodes = XmlHelper.GetDocumentNodes(ref statNrmlBDoc, CheckPath);
                     }
                 }
                 NodePath = "/SCL/IED/AccessPoint/Server/LDevice[@inst='LD1']/LN[@lnClass='MMXU']";
@@ -1941,7 +1939,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                         }
                         if (MMXU_LN_ChildCount > 250)
                         {
-                            MessageBox.Show(SwitchingObjectsMissing, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            MessageBox.Show(msgMeasFltExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                     }
                 }
@@ -1965,7 +1963,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                         }
                         if (TotalNoOfBeh_INS > 250)
                         {
-                            MessageBox.Show(InvalidProtection, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            MessageBox.Show(msgStatIedAExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                     }
                    
@@ -2078,7 +2076,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     AutoINS = AutoINS + "StatIedB,";
                     if (StatIedBChildCount > 250 )
                     {
-                        MessageBox.Show(IEDStatus, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(msgStatIedBExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                 }
                 XmlNodeList TestList = XmlHelper.GetDocumentNodes(ref UserXmlDoc, "/Substation/GeneralStatusControl[@devicereference='" + deviceReference + "']");
@@ -2195,8 +2193,8 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                 if (StatUrgChildCount > 250)
                 {
                     string Filepath = FolderPathString + "/ApplicationFolders/Missing Dataset FCDA Entries";
-                    string AvoidDataset = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_EM_30");
-                    MessageBox.Show(AvoidDataset + Filepath + ".", Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    string msgStatUrgExceeds = GetStringFromResourceFile("ICDGenerate_ICDGenerate_MS_EM_30");
+                    MessageBox.Show(msgStatUrgExceeds + Filepath + ".", titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 //Nrml/MMXU
                 int sizeNrmlB = 0;
@@ -2214,7 +2212,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
 
                         if (lnChildCount2 < 250)
                         {
-                            XmlNodeList AvailableDatasetNrmlB = protectionNrmlAmms.SelectNodes("/SCL/DataSet[@name='TempDataset']/FCDA");
+                            XmlNodeList AvailableDatasetNrmlB = statNrmlADoc.SelectNodes("/SCL/DataSet[@name='TempDataset']/FCDA");
                             if (AvailableDatasetNrmlB.Count > 0)
                             {
                                 for (int tempCount = 0; tempCount < AvailableDatasetNrmlB.Count; tempCount++)
@@ -2249,8 +2247,8 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                     string Avoiding = string.Empty;
                                     if (sizeNrmlB > 0)
                                     {
-                                        Avoiding = Measurement + FolderPathString + ProtectionStatusChannels;
-                                        MessageBox.Show(Avoiding, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        Avoiding = msgStatNrmlBLeftOut + FolderPathString + excessStatNrmlFile;
+                                        MessageBox.Show(Avoiding, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                         for (int LDCircount = childcountnrmlb - 1; LDCircount >= childcountnrmlb - sizeNrmlB; LDCircount--)
                                         {
                                             AvailableDatasetNrmlBnodes[0].RemoveChild(AvailableDatasetNrmlBnodes[0].ChildNodes[LDCircount]);
@@ -2258,7 +2256,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                     }
                                     else
                                     {
-                                        MessageBox.Show(MeasurandList, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        MessageBox.Show(msgStatNrmlAMoved, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                     }
                                 }
                                 if (sizeNrmlB > 0)
@@ -2303,7 +2301,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
 
                         if (lnChildCount1 < 250)
                         {
-                            XmlNodeList AvailableDatasetNrmlB = protectionNrmlBuuu.SelectNodes("/SCL/DataSet[@name='TempDataset']/FCDA");
+                            XmlNodeList AvailableDatasetNrmlB = statNrmlBDoc.SelectNodes("/SCL/DataSet[@name='TempDataset']/FCDA");
                             if (AvailableDatasetNrmlB.Count > 0)
                             {
                                 for (int tempCount = 0; tempCount < AvailableDatasetNrmlB.Count; tempCount++)
@@ -2336,8 +2334,8 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                     string Filepath1 = string.Empty;
                                     if (size1 > 0)
                                     {
-                                        Filepath1 = GeneralStatusInformation + FolderPathString + ProtectionStatusChannels;
-                                        MessageBox.Show(Filepath1, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        Filepath1 = msgStatNrmlALeftOut + FolderPathString + excessStatNrmlFile;
+                                        MessageBox.Show(Filepath1, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                                         for (int LDCircount = childcountnrmlb - 1; LDCircount >= (childcountnrmlb - size1); LDCircount--)
                                         {
@@ -2347,7 +2345,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                     }
                                     else
                                     {
-                                        MessageBox.Show(PrimarySwitchGeneralStatus, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        MessageBox.Show(msgStatNrmlBMoved, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                     }
                                   
                                   
@@ -2394,7 +2392,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     int childcountMeasFlaut = LnmmxuNodes[0].ChildNodes.Count;
                     if (childcountMeasFlaut > 250)
                     {
-                        MessageBox.Show(ProtectionStatus, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(msgDataSetExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         for (int LDCircount = childcountMeasFlaut - 1; LDCircount >= 250; LDCircount--)
                         {
                             LnmmxuNodes[0].RemoveChild(LnmmxuNodes[0].ChildNodes[LDCircount]);
@@ -2414,7 +2412,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     int childcountRedSymb = LnmmxuNodes[0].ChildNodes.Count;
                     if (childcountRedSymb > 250)
                     {
-                        MessageBox.Show(ProtectionStatus, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(msgDataSetExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         for (int LDCircount = childcountRedSymb - 1; LDCircount >= 250; LDCircount--)
                         {
                             LnmmxuNodes[0].RemoveChild(LnmmxuNodes[0].ChildNodes[LDCircount]);
@@ -2436,7 +2434,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                     int childcountStatusWord = LnmmxuNodes[0].ChildNodes.Count;
                     if (childcountStatusWord > 250)
                     {
-                        MessageBox.Show(ProtectionStatus, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(msgDataSetExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         for (int LDCircount = childcountStatusWord - 1; LDCircount >= 250; LDCircount--)
                         {
                             LnmmxuNodes[0].RemoveChild(LnmmxuNodes[0].ChildNodes[LDCircount]);
@@ -2492,7 +2490,7 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                         childcountStatUrg = LnmmxuNodesres[0].ChildNodes.Count;
                         if (childcountStatUrg > 250)
                         {
-                            MessageBox.Show(ProtectionStatus, Protection, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            MessageBox.Show(msgDataSetExceeds, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                             for (int LDCircount = childcountStatUrg - 1; LDCircount >= 250; LDCircount--)
                             {
                                 LnmmxuNodesres[0].RemoveChild(LnmmxuNodesres[0].ChildNodes[LDCircount]);
