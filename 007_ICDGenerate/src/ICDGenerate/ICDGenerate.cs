@@ -2244,11 +2244,11 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                 if (AvailableDatasetNrmlBnodes.Count > 0)
                                 {
                                     int childcountnrmlb = AvailableDatasetNrmlBnodes[0].ChildNodes.Count;
-                                    string Avoiding = string.Empty;
+                                    string leftOutMessage = string.Empty;
                                     if (sizeNrmlB > 0)
                                     {
-                                        Avoiding = msgStatNrmlBLeftOut + FolderPathString + excessStatNrmlFile;
-                                        MessageBox.Show(Avoiding, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        leftOutMessage = msgStatNrmlBLeftOut + FolderPathString + excessStatNrmlFile;
+                                        MessageBox.Show(leftOutMessage, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                         for (int LDCircount = childcountnrmlb - 1; LDCircount >= childcountnrmlb - sizeNrmlB; LDCircount--)
                                         {
                                             AvailableDatasetNrmlBnodes[0].RemoveChild(AvailableDatasetNrmlBnodes[0].ChildNodes[LDCircount]);
@@ -2331,11 +2331,11 @@ namespace DRAVEVIO.SCLTool.ICDGenerate
                                 if (AvailableDatasetNrmlBnodes1.Count > 0)
                                 {
                                     int childcountnrmlb = AvailableDatasetNrmlBnodes1[0].ChildNodes.Count;
-                                    string Filepath1 = string.Empty;
+                                    string leftOutMessage = string.Empty;
                                     if (size1 > 0)
                                     {
-                                        Filepath1 = msgStatNrmlALeftOut + FolderPathString + excessStatNrmlFile;
-                                        MessageBox.Show(Filepath1, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        leftOutMessage = msgStatNrmlALeftOut + FolderPathString + excessStatNrmlFile;
+                                        MessageBox.Show(leftOutMessage, titleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                                         for (int LDCircount = childcountnrmlb - 1; LDCircount >= (childcountnrmlb - size1); LDCircount--)
                                         {
