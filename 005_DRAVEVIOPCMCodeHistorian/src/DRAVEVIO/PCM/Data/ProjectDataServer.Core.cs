@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using DRAVEVIO.PCM.Data.EnumTypes;
-using DRAVEVIO.PCM.Data.Events;
 using DRAVEVIO.PCM.Data.Helpers;
-using DRAVEVIO.PCM.Data.Remoting.Events;
 
 namespace DRAVEVIO.PCM.Data
 {
