@@ -129,12 +129,13 @@ namespace DRAVEVIO.PCM.Data
                         ZipInputStream s = new ZipInputStream(File.OpenRead(sourceLocation));
 
                         ZipEntry entry;
+                        string sourceRoot = Path.GetFullPath(sourceDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                         while ((entry = s.GetNextEntry()) != null)
                         {
 
                             string fileName = Path.GetFullPath(Path.Combine(sourceDir, entry.Name));
 
-                            if (!fileName.StartsWith(Path.GetFullPath(sourceDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                            if (!fileName.StartsWith(sourceRoot, StringComparison.OrdinalIgnoreCase))
                             {
                                 throw new Exception("Import project failed. The archive contains an invalid entry name: " + entry.Name);
                             }
