@@ -94,6 +94,16 @@ namespace SCLTool.Tests
             return (IEDTreeNode)_tree.Nodes[0].Nodes[0];
         }
 
+        // The hand-made CID as XML, its namespace under the prefix scl
+        static XmlDocument Handmade(out XmlNamespaceManager ns)
+        {
+            XmlDocument handmade = new XmlDocument();
+            handmade.Load(Path.Combine(TestFolder, "HandmadeBay.cid"));
+            ns = new XmlNamespaceManager(handmade.NameTable);
+            ns.AddNamespace("scl", "http://www.iec.ch/61850/2003/SCL");
+            return handmade;
+        }
+
         static CommonTreeNode Node(TreeNode parent, string path)
         {
             foreach (string text in path.Split('/'))
@@ -199,10 +209,8 @@ namespace SCLTool.Tests
         [Fact]
         public void AFileThatIsNotAValidCidIsRefused()
         {
-            XmlDocument handmade = new XmlDocument();
-            handmade.Load(Path.Combine(TestFolder, "HandmadeBay.cid"));
-            XmlNamespaceManager ns = new XmlNamespaceManager(handmade.NameTable);
-            ns.AddNamespace("scl", "http://www.iec.ch/61850/2003/SCL");
+            XmlNamespaceManager ns;
+            XmlDocument handmade = Handmade(out ns);
             List<string> messages = _modal.Messages;
 
             // another tool's file
@@ -237,10 +245,8 @@ namespace SCLTool.Tests
         [Fact]
         public void ACidWithAnotherIedBeforeItsClientAndNoReportControlIsImported()
         {
-            XmlDocument handmade = new XmlDocument();
-            handmade.Load(Path.Combine(TestFolder, "HandmadeBay.cid"));
-            XmlNamespaceManager ns = new XmlNamespaceManager(handmade.NameTable);
-            ns.AddNamespace("scl", "http://www.iec.ch/61850/2003/SCL");
+            XmlNamespaceManager ns;
+            XmlDocument handmade = Handmade(out ns);
             XmlElement client = (XmlElement)handmade.SelectSingleNode("//scl:IED[@name='SCADA']", ns);
             XmlElement meter = (XmlElement)client.CloneNode(true);
             meter.SetAttribute("name", "Meter");
@@ -260,10 +266,8 @@ namespace SCLTool.Tests
         [Fact]
         public void ADOIIsSkippedWhenItDoesNotHoldTheCdcOfItsDOType()
         {
-            XmlDocument handmade = new XmlDocument();
-            handmade.Load(Path.Combine(TestFolder, "HandmadeBay.cid"));
-            XmlNamespaceManager ns = new XmlNamespaceManager(handmade.NameTable);
-            ns.AddNamespace("scl", "http://www.iec.ch/61850/2003/SCL");
+            XmlNamespaceManager ns;
+            XmlDocument handmade = Handmade(out ns);
             ((XmlElement)handmade.SelectSingleNode("//scl:DOI[@name='Ind1']/scl:DAI", ns)).SetAttribute("sAddr", "BIN,21,5");
             handmade.Save(Path.Combine(_tempFolder, "skipped.cid"));
 
