@@ -317,6 +317,15 @@ namespace SCLTool.Tests
             Assert.Empty(_modal.Messages);
             Assert.Equal("<DOI xmlns=\"http://www.iec.ch/61850/2003/SCL\" name=\"Ind2\"><DAI name=\"stVal\" valKind=\"Set\"><Val>true</Val></DAI><DAI name=\"d\" valKind=\"Set\"><Val>Door open</Val></DAI>"
                 + "<DAI name=\"q\" valKind=\"Set\"><Val>good</Val></DAI></DOI>", ind2.DOISCL);
+
+            // a DOI without SCL: its first edited value makes its DOI
+            DOITreeNode ind1 = (DOITreeNode)Node(ggio, "Ind1");
+            ind1.DOISCL = "";
+            grid = (DataGridView)Field(Menu(ind1, "DOI Editor"), "dataGridView1");
+            EditVal(grid, 0, "true");
+            grid.CurrentCell = grid.Rows[1].Cells[2];
+            Pump();
+            Assert.Equal("<DOI xmlns=\"http://www.iec.ch/61850/2003/SCL\" name=\"Ind1\"><DAI name=\"stVal\" valKind=\"Set\"><Val>true</Val></DAI></DOI>", ind1.DOISCL);
         }
 
         static void AddDOI(Content wizard, string name, string number)

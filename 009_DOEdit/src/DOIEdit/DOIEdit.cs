@@ -290,7 +290,15 @@ namespace DOIEdit
 			bool found = false;
 			// load SCL XML string into XML document
 			XmlDocument SCLdoc = new XmlDocument();
-			SCLdoc.LoadXml(_myDOITreeNode.DOISCL);
+			if(_myDOITreeNode.DOISCL == "")
+			{
+				SCLdoc.LoadXml("<DOI xmlns=\"http://www.iec.ch/61850/2003/SCL\"/>");
+				SCLdoc.DocumentElement.SetAttribute("name", _myDOITreeNode.Text);
+			}
+			else
+			{
+				SCLdoc.LoadXml(_myDOITreeNode.DOISCL);
+			}
 
 			foreach(DataRow dr in datatable.Rows)
 			{
