@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using DRAVEVIO.PCM.Data;
 using DRAVEVIO.PCM.Utility.Exceptions;
 using DRAVEVIO.PCM.Utility.Logging;
@@ -151,6 +152,34 @@ namespace PCM.Tests
             Assert.Equal(false, settings.GetPropertyValue("CSVFormat"));
             Assert.Equal((int)Category.Fatal, settings.GetPropertyValue("LogFilter"));
             Assert.Equal("PCMTESTS_Log", settings.GetPropertyValue("LogFilePrefix"));
+        }
+
+        [Fact]
+        public void MessagesLoggedFromSeveralThreadsAreAllWritten()
+        {
+            FileLogger logger = Configure("threads", false, true, Category.Message, 2048);
+            ManualResetEvent go = new ManualResetEvent(false);
+            Thread[] threads = new Thread[4];
+            for (int t = 0; t < threads.Length; t++)
+            {
+                threads[t] = new Thread(delegate()
+                {
+                    go.WaitOne();
+                    for (int i = 0; i < 250; i++)
+                    {
+                        logger.LogMessage(new LoggerObject("from a thread", Category.Message, "", ""));
+                    }
+                });
+                threads[t].Start();
+            }
+            go.Set();
+            foreach (Thread thread in threads)
+            {
+                thread.Join();
+            }
+            logger.Exit();
+
+            Assert.Equal(1000, File.ReadAllLines(logger.LogFileName).Length);
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace DRAVEVIO.PCM.Utility.Logging
 	/// </summary>
 	public class FileLogger
 	{
-		private Queue			messageQueue	= new Queue();
+		private Queue			messageQueue	= Queue.Synchronized(new Queue());
 		private FileLogStreamWriter	logStreamWriter;
 		private IDataStructureObject loggingDso;
 		private IDataStructureObject systemDso;
